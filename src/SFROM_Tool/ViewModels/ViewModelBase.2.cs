@@ -1,0 +1,13 @@
+using ReactiveUI;
+namespace SFROM_Tool.ViewModels
+{
+    /// <summary>
+    /// Derives from ReactiveObject so subclasses can raise property change notices.
+    /// </summary>
+    public class ViewModelBase : ReactiveObject
+    {
+        public ViewModelBase()
+        {
+        }
+    }
+}
