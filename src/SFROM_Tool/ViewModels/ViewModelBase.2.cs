@@ -4,7 +4,7 @@ namespace SFROM_Tool.ViewModels
     /// <summary>
     /// Derives from ReactiveObject so subclasses can raise property change notices.
     /// </summary>
-    public class ViewModelBase : ReactiveObject
+    public partial class ViewModelBase : ReactiveObject
     {
         public ViewModelBase()
         {

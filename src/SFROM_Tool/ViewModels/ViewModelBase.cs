@@ -5,7 +5,7 @@ namespace SFROM_Tool.ViewModels
 	/// <summary>
 	/// Base for view models; ViewLocator matches only instances of this type.
 	/// </summary>
-	public class ViewModelBase : ReactiveObject
+	public partial class ViewModelBase : ReactiveObject
 	{
 	}
 }
