@@ -166,8 +166,8 @@ namespace Core
             SetFiles(new List<string>());
             LoadPreset(node);
 
-            // Japan and Usa regions get type code 60; every other region gets 50.
-            headerTypeCode = (GetInfo().GetRegion() == RomMapMode.Japan || GetInfo().GetRegion() == RomMapMode.Usa) ? 60u : 50u;
+            // Japan and North America get type code 60; every other region gets 50.
+            headerTypeCode = (GetInfo().GetRegion() == Country.Japan || GetInfo().GetRegion() == Country.NorthAmerica) ? 60u : 50u;
 
             if (GetSource().HasCurrentNode()) {
                 if (GetSource().GetRomHeaderText() == string.Empty) romTitle = BuildDisplayName();
