@@ -36,6 +36,7 @@ namespace SFROM_Tool
             Global.MyConsole("\r\n");
 
             SFROM_Tool.Views.MainWindow startWindow = new SFROM_Tool.Views.MainWindow();
+            app.MainWindow = startWindow;
             // args[0] is never read. Options and paths start at args[1], so with one argument or
             // none the window opens with nothing loaded.
             if (args.Length <= 1)
@@ -53,21 +54,21 @@ namespace SFROM_Tool
                 {
                     //-a
                     if (args[1].Contains("a"))
-                        startWindow.showAdvancedWindow = true;
+                        startWindow.IsSfromLoaded = true;
                     //-d
                     if (args[1].Contains("d"))
-                        startWindow.fixSFROM = true;
+                        startWindow.IsRomLoaded = true;
                     //-p
                     if (args[1].Contains("p"))
-                        startWindow.usePCMAudio = true;
+                        startWindow.ForceEnabledPatches = true;
                     //-c
                     if (args[1].Contains("c"))
-                        startWindow.consoleDebug = true;
+                        startWindow.IsBusy = true;
                     //-u
                     if (args[1].Contains("u"))
-                        startWindow.generateUndoPatch = true;
+                        startWindow.KeepPatches = true;
                     //console return
-                    if (startWindow.consoleDebug)
+                    if (startWindow.IsBusy)
                     {
                         // With -c the usage text is printed and the program exits before any path
                         // is read, whatever other letters are given.
@@ -84,7 +85,7 @@ namespace SFROM_Tool
                 {
                     if (File.Exists(args[1 + argsPre]))//Windows fix
                     {
-                        startWindow.inputFile = args[1 + argsPre];
+                        startWindow.PendingPath = args[1 + argsPre];
                     }
                     else
                     {
@@ -98,8 +99,8 @@ namespace SFROM_Tool
                     // gives an empty directory name, which Directory.Exists rejects.
                     if (File.Exists(args[1+argsPre]) && Directory.Exists(Path.GetDirectoryName(args[2 + argsPre])) && Path.GetExtension(args[2 + argsPre]) == ".sfrom")
                     {
-                        startWindow.inputFile = args[1 + argsPre];
-                        startWindow.outputFile = args[2 + argsPre];
+                        startWindow.PendingPath = args[1 + argsPre];
+                        startWindow.StatusMessage = args[2 + argsPre];
                     }
                     else
                     {
@@ -113,51 +114,52 @@ namespace SFROM_Tool
 
 
                 // An input with an unsupported extension exits without any message.
-                if (startWindow.inputFile != string.Empty && startWindow.outputFile == string.Empty) //Load Info
+                if (startWindow.PendingPath != string.Empty && startWindow.StatusMessage == string.Empty) //Load Info
                 {
-                    string exIn = Path.GetExtension(startWindow.inputFile);
+                    string exIn = Path.GetExtension(startWindow.PendingPath);
                     if (exIn != ".sfc" && exIn != ".smc" && exIn != ".rom" && exIn != ".fig" && exIn != ".mgd" && exIn != ".swc" && exIn != ".sfrom") //Exit on no program load
                     {
                         app.Exit(); return;
                     }
                     if (exIn == ".sfrom")
                     {
-                        if (!startWindow.fixSFROM)
-                            startWindow.LoadSFROM(startWindow.inputFile, false);
-                        else startWindow.LoadSFROM(startWindow.inputFile, true);
+                        if (!startWindow.IsRomLoaded)
+                            startWindow.LoadSfromAsync(startWindow.PendingPath, false);
+                        else startWindow.LoadSfromAsync(startWindow.PendingPath, true);
                     }
                     else
-                        startWindow.LoadROM(startWindow.inputFile);
+                        startWindow.LoadRomAsync(startWindow.PendingPath);
                     app.Run(startWindow);
                 }
-                else if (startWindow.inputFile != string.Empty && startWindow.outputFile != string.Empty) //SAVE into a file
+                else if (startWindow.PendingPath != string.Empty && startWindow.StatusMessage != string.Empty) //SAVE into a file
                 {
                     // With -a the image loads the same way and the advanced window opens, where
                     // saving waits for the user.
-                    if (startWindow.showAdvancedWindow)
+                    if (startWindow.IsSfromLoaded)
                     {
-                        string exIn = Path.GetExtension(startWindow.inputFile);
+                        string exIn = Path.GetExtension(startWindow.PendingPath);
                         if (exIn != ".sfc" && exIn != ".smc" && exIn != ".rom" && exIn != ".fig" && exIn != ".mgd" && exIn != ".swc" && exIn != ".sfrom") //Exit on no program load
                         {
                             app.Exit(); return;
                         }
                         if (exIn == ".sfrom")
                         {
-                            if (!startWindow.fixSFROM)
-                                startWindow.LoadSFROM(startWindow.inputFile, false);
-                            else startWindow.LoadSFROM(startWindow.inputFile, true);
+                            if (!startWindow.IsRomLoaded)
+                                startWindow.LoadSfromAsync(startWindow.PendingPath, false);
+                            else startWindow.LoadSfromAsync(startWindow.PendingPath, true);
                         }
                         else
-                            startWindow.LoadROM(startWindow.inputFile);
-                        startWindow.OpenAdvancedWindow();
+                            startWindow.LoadRomAsync(startWindow.PendingPath);
+                        startWindow.ShowAdvancedWindow();
+                        app.Run(startWindow);
                     }
                     else
                     {
                         // Without -a the -d letter has no effect. An .sfrom input is always loaded
                         // with false, and any other extension goes to LoadROM unchecked.
-                        if (Path.GetExtension(startWindow.inputFile) == ".sfrom") startWindow.LoadSFROM(startWindow.inputFile, false);
-                        else startWindow.LoadROM(startWindow.inputFile);
-                        startWindow.SaveSFROM(startWindow.outputFile);
+                        if (Path.GetExtension(startWindow.PendingPath) == ".sfrom") startWindow.LoadSfromAsync(startWindow.PendingPath, false);
+                        else startWindow.LoadRomAsync(startWindow.PendingPath);
+                        startWindow.WriteSfromFile(startWindow.StatusMessage);
                         app.Exit(); return;
                     }
 
