@@ -311,7 +311,7 @@ namespace SFROM_Tool.Views
 				"Previous",
 				typeof(CheckBoxTreeItem),
 				false);
-			CheckStateProperty.Changed.Subscribe(args =>
+			((AvaloniaProperty)CheckStateProperty).Changed.Subscribe(args =>
 			{
 				AvaloniaObject itemChanged = args.Sender;
 
@@ -358,7 +358,7 @@ namespace SFROM_Tool.Views
 		internal static void SetCheckState(AvaloniaObject control, bool? value) =>
 			control.SetValue(CheckStateProperty, value);
 		internal static bool? GetCheckState(AvaloniaObject control) =>
-			control.GetValue(CheckStateProperty);
+			(bool?)control.GetValue(CheckStateProperty);
 		internal static void SetParent(AvaloniaObject control, object value)
 		{
 			control.SetValue(ParentProperty, value);

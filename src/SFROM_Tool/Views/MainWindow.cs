@@ -15,7 +15,7 @@ using SNES;
 using System.Threading.Tasks;
 using System.Xml;
 using Core;
-using Constants;
+using static Constants;
 
 namespace SFROM_Tool.Views
 {
@@ -145,6 +145,8 @@ namespace SFROM_Tool.Views
                         RequiredBy = new List<PatchGroup>(),
                         IsChecked = isChecked
                     };
+                    // The tree's check boxes show the attached check state, so it starts as IsChecked.
+                    CheckBoxTreeItem.SetCheckState(group, isChecked);
                     // The group carrying this name is renamed to the default group name. Recording
                     // that here stops a second default group from being inserted later.
                     if (group.Name == Strings.Cu())
@@ -341,7 +343,7 @@ namespace SFROM_Tool.Views
                         Console.WriteLine(line + Strings.BC());
                         selectWindow.Entries.Add(node.Attributes[Strings.a()].InnerText);
                     }
-                    await selectWindow.ShowAsync(this);
+                    await selectWindow.ShowDialogWithEntries(this);
                     int selectedIndex = selectWindow.SelectedIndex;
                     if (selectedIndex < 0)
                     {
@@ -592,7 +594,7 @@ namespace SFROM_Tool.Views
                 byte[] trailer = new byte[20];
                 inputFile.Read(trailer, 0, 20);
                 inputFile.Close();
-                FileStream outputFile = File.Create(Path.Combine(Path.GetDirectoryName(selectedFiles[0]), Path.GetFileNameWithoutExtension(selectedFiles[0]), Strings.cv()));
+                FileStream outputFile = File.Create(Path.Combine(Path.GetDirectoryName(selectedFiles[0]), Path.GetFileNameWithoutExtension(selectedFiles[0]) + Strings.cv()));
                 outputFile.Write(saveData, 0, (int)saveData.Length);
                 outputFile.Close();
                 MessageDialog.ShowAsync(Application.Current.MainWindow, Strings.cW(), Strings.cU(), MessageDialog.ButtonSet.Ok, -1, -1);
@@ -636,6 +638,7 @@ namespace SFROM_Tool.Views
                     if (requiredGroup != null)
                     {
                         requiredGroup.RequiredBy.Add(group);
+                        CheckBoxTreeItem.SetParent(group, requiredGroup);
                         // Only the first group with a matching name is removed, so duplicate names
                         // keep their later copies at the top level.
                         foreach (PatchGroup candidate in result)

@@ -10,14 +10,15 @@ using Resources;
 namespace SFROM_Tool.Views
 {
     /// <summary>
-    /// Window for choosing a save format. FormatIndex holds the choice, and 0 is the first entry.
+    /// Window for choosing a save format. FormatId holds the chosen format's id (the item's Tag),
+    /// and 0, the first entry, is the whole file.
     /// </summary>
     public class SRMFormatSelect : Window
     {
         ComboBox Dropdown;
         Button Click;
 
-        internal uint FormatIndex = 0;
+        internal uint FormatId = 0;
 
         internal SRMFormatSelect()
         {
@@ -32,6 +33,12 @@ namespace SFROM_Tool.Views
         private void InitializeComponent()
         {
             AvaloniaXamlLoader.Load(this);
+        }
+
+        private void OnSelectClick(object sender, RoutedEventArgs e)
+        {
+            FormatId = System.Convert.ToUInt32((string)((ComboBoxItem)Dropdown.SelectedItem).Tag, 16);
+            Close();
         }
     }
 }
