@@ -586,7 +586,7 @@ namespace Core
                         !targetName.ToLower().Equals(Strings.IgnoredPatchKey()))
                     {
 
-                        PatchGroup group = groups.Find(candidate => candidate.Name.ToLower() == targetName.ToLower());
+                        PatchGroup group = FindPatchGroup(groups, targetName);
                         if (group != null && GetFiles().Contains(targetName, StringComparer.OrdinalIgnoreCase)) {
                             if (group.IsChecked) {
                                 Console.WriteLine(Strings.NamedPatchMessage() + targetName + ((group.ToolTip != null) ? Strings.ToolTipOpen() + group.ToolTip + Strings.ToolTipClose() : Strings.NoToolTip()));

@@ -230,8 +230,8 @@ namespace Core
 
                 stream.Close();
 
-                //A size that is not a multiple of 256 is taken as a copier header
-                SetHasCopierHeader(!IsMultipleOf(GetData().Length, 256));
+                //A size that is not a multiple of 1024 is taken as a 512-byte copier header
+                SetHasCopierHeader(!IsMultipleOf(GetData().Length, 1024));
 
                 //Gets the Map Type.
                 mapping = DetectMapping();
@@ -261,8 +261,8 @@ namespace Core
                 SetData(new byte[ROM.Length]);
                 System.Array.Copy(ROM, 0, GetData(), 0, ROM.Length);
 
-                //A size that is not a multiple of 256 is taken as a copier header
-                SetHasCopierHeader(!IsMultipleOf(GetData().Length, 256));
+                //A size that is not a multiple of 1024 is taken as a 512-byte copier header
+                SetHasCopierHeader(!IsMultipleOf(GetData().Length, 1024));
 
                 //Gets the Map Type.
                 mapping = DetectMapping();
@@ -650,12 +650,12 @@ namespace Core
 
         /// <summary>
         /// Tries the LoROM header first, then ExHiROM, and falls back to HiROM without checking the
-        /// HiROM header. Offsets here ignore any copier header.
+        /// HiROM header. Offsets here are shifted past a copier header.
         /// </summary>
         private RomMapping DetectMapping()
         {
             byte[] cartridgeTitle = new byte[21];
-            uint pointer = 0x7fc0;
+            uint pointer = (uint)(GetHasCopierHeader() ? 0x200 : 0) + 0x7fc0;
 
             //Reads the LoROM header location first.
             System.Array.Copy(GetData(), pointer, cartridgeTitle, 0, 21);
@@ -681,7 +681,7 @@ namespace Core
             //Large images may hold the header at the ExHiROM location.
             if (GetData().Length > 0x40FFC0)
             {
-                pointer = 0x40FFC0;
+                pointer = (uint)(GetHasCopierHeader() ? 0x200 : 0) + 0x40FFC0;
                 System.Array.Copy(GetData(), pointer, cartridgeTitle, 0, 21);
                 SetTitle(Encoding.Default.GetString(cartridgeTitle));
                 pointer += 21;

@@ -51,14 +51,15 @@ namespace SFROM_Tool.Views
 
 		internal Advanced()
 		{
+			// Assumes the application's main window is a MainWindow; otherwise this cast throws.
+			// Set before the markup loads: the patch list binds to Owner's patches there.
+			Owner = (MainWindow)Avalonia.Application.Current.MainWindow;
 			InitializeComponent();
 			NameTextbox.PropertyChanged += OnTextBoxPropertyChanged;
 			ExportedTextbox.PropertyChanged += OnTextBoxPropertyChanged;
 			ExpansionTextBox.PropertyChanged += OnTextBoxPropertyChanged;
 			FlashTextBox.PropertyChanged += OnTextBoxPropertyChanged;
 			ExtraSlider.PropertyChanged += OnSliderPropertyChanged;
-			// Assumes the application's main window is a MainWindow; otherwise this cast throws.
-			Owner = (MainWindow)Avalonia.Application.Current.MainWindow;
 			// Reading base.Title here gets the title set in the markup, before the version is
 			// appended.
 			Title = base.Title + " v" + Assembly.GetExecutingAssembly().GetName().Version.ToString() + " Advanced Dialog";
@@ -126,7 +127,7 @@ namespace SFROM_Tool.Views
 		}
 		internal void OnSliderPropertyChanged(object sender, AvaloniaPropertyChangedEventArgs e)
 		{
-			// Property changes can fire during InitializeComponent, before Owner is assigned.
+			// Owner is null only when the application has no main window.
 			if (Owner != null)
 			{
 				// The cast truncates the slider's double value toward zero.

@@ -44,6 +44,8 @@ namespace SFROM_Tool.Views
 
         internal MainWindow()
         {
+            // Set before the markup loads: the patch tree binds to it there.
+            Patches = new ObservableCollection<PatchGroup>();
             this.InitializeComponent();
             patchMenuItem1 = this.Get<MenuItem>(Strings.Cj());
             patchMenuItem2 = this.Get<MenuItem>(Strings.CK());
@@ -56,7 +58,6 @@ namespace SFROM_Tool.Views
             // version print
             baseTitle = Title + Strings.bU() + Assembly.GetExecutingAssembly().GetName().Version.ToString() + Strings.Cn();
             Title = baseTitle;
-            Patches = new ObservableCollection<PatchGroup>();
             // initial config
             InitializeSettings();
         }
