@@ -1,0 +1,107 @@
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using Avalonia;
+using Avalonia.Controls;
+using Avalonia.Headless.XUnit;
+using Avalonia.Threading;
+using Core;
+using SFROM_Tool.Views;
+using SNES;
+using Xunit;
+
+namespace SFROM_Tool.Tests
+{
+    public class AdvancedTests
+    {
+        static async Task<MainWindow> LoadedMainWindow(byte[] rom)
+        {
+            TestFiles.PresetWithPatches(rom);
+            MainWindow window = new MainWindow();
+            Application.Current.MainWindow = window;
+            MainWindow.AdvancedWindow = null;
+            await window.LoadRomAsync(TestFiles.Write(TestFiles.NewFolder(), "game.sfc", rom));
+            return window;
+        }
+
+        [AvaloniaFact]
+        public async Task AdvancedShowsThePresetsValuesAndItsSliderSetsTheCapacity()
+        {
+            MainWindow window = await LoadedMainWindow(TestFiles.Rom());
+
+            window.MenuItem_Click_Advanced();
+
+            Advanced advanced = MainWindow.AdvancedWindow;
+            Assert.Equal(new[] { "N-SABCDE", "1A2B", "80 Bytes", "10", "20" },
+                new[] { "NameTextbox", "ExportedTextbox", "TypeTextBox", "ExpansionTextBox", "FlashTextBox" }.Select(name => advanced.Get<TextBox>(name).Text));
+            Assert.Equal(new[] { 0, 1, 0, 2 },
+                new[] { "ExtraComboBox", "VendorComboBox", "RomSpeedComboBox", "HackTypeComboBox" }.Select(name => advanced.Get<ComboBox>(name).SelectedIndex));
+            Assert.EndsWith(" Advanced Dialog", advanced.Title);
+            advanced.Get<Slider>("ExtraSlider").Value = 200;
+            Assert.Equal(200u, window.CurrentRom.outputCapacity);
+            Assert.Equal("200 Bytes", advanced.Get<TextBox>("TypeTextBox").Text);
+
+            advanced.Get<Button>("CloseButton").RaiseEvent(new Avalonia.Interactivity.RoutedEventArgs(Button.ClickEvent));
+            Assert.Null(MainWindow.AdvancedWindow);
+        }
+
+        [AvaloniaFact]
+        public async Task APatchFileInTheSharedListIsAppliedWhenSaving()
+        {
+            byte[] rom = TestFiles.Rom();
+            MainWindow window = await LoadedMainWindow(rom);
+            string folder = TestFiles.NewFolder();
+            // As Add patch puts a picked file into the list: checked through the tree's rules.
+            PatchGroup added = new PatchGroup { Name = "- extra", IsEnabled = true, RequiredBy = new System.Collections.Generic.List<PatchGroup>(),
+                FilePath = TestFiles.Write(folder, "extra.ips", TestFiles.Ips(0x500, 0x88)) };
+            CheckBoxTreeItem.SetCheckState(added, true);
+            window.Patches.Add(added);
+
+            window.WriteSfromFile(Path.Combine(folder, "out.sfrom"));
+
+            PatchFile saved = new PatchFile();
+            saved.LoadFromFile(Path.Combine(folder, "out.sfrom"));
+            Assert.Equal(0x88, saved.GetInfo().GetData()[0x500]);
+            Assert.Equal(0x55, saved.GetInfo().GetData()[0x200]);
+        }
+
+        [AvaloniaFact]
+        public async Task TheHexBoxesRollBackTextThatIsNotHex()
+        {
+            await LoadedMainWindow(TestFiles.Rom());
+            Advanced advanced = new Advanced();
+            TextBox box = advanced.Get<TextBox>("ExportedTextbox");
+
+            box.Text = "1A2BG";
+            box.CaretIndex = 5;
+            Assert.Equal("1A2B", box.Text);
+            box.Text = "1a2bc";
+            box.CaretIndex = 4;
+            Assert.Equal("1A2BC", box.Text);
+            // Deleting is always allowed.
+            box.Text = "1A";
+            box.CaretIndex = 2;
+            Assert.Equal("1A", box.Text);
+        }
+
+        [AvaloniaFact]
+        public void DashAOpensTheAdvancedWindowBesideTheRunningMainWindow()
+        {
+            byte[] rom = TestFiles.Rom();
+            TestFiles.PresetWithPatches(rom);
+            string folder = TestFiles.NewFolder();
+            MainWindow.AdvancedWindow = null;
+            bool bothShown = false;
+            Dispatcher.UIThread.Post(() =>
+            {
+                bothShown = Application.Current.MainWindow.IsVisible && MainWindow.AdvancedWindow.IsVisible;
+                MainWindow.AdvancedWindow.Close();
+                Application.Current.MainWindow.Close();
+            });
+
+            Program.Load_SFROM_Tool(Application.Current, new[] { "exe", "-a", TestFiles.Write(folder, "game.sfc", rom), Path.Combine(folder, "out.sfrom") });
+
+            Assert.True(bothShown);
+        }
+    }
+}
