@@ -72,8 +72,8 @@ namespace SFROM_Tool
                     {
                         // With -c the usage text is printed and the program exits before any path
                         // is read, whatever other letters are given.
-                        Global.MyConsole("SFROM Tool - Command Line:\r exe -adpu <input>\r exe -adpu <input> <output>\r\r -a : Show Advanced Window, requiring user to press a save button to save <output>.\r -d : Use Database. Used with a sfrom inputFile." +
-                                             "       Means to use the database info over existing info. aka, just rip the rom and use that to make a new sfrom.\r -p : Use PCM patch if available.\r -u : Generate Undo/Redo patches.");
+                        Global.MyConsole("SFROM Tool - Command Line:\r\n exe -adpu <input>\r\n exe -adpu <input> <output>\r\n\r\n -a : Show Advanced Window, requiring user to press a save button to save <output>.\r\n -d : Use Database. Used with a sfrom inputFile." +
+                                             "       Means to use the database info over existing info. aka, just rip the rom and use that to make a new sfrom.\r\n -p : Use PCM patch if available.\r\n -u : Generate Undo/Redo patches.");
                         app.Exit(); return;
                     }
                     argsPre++;
