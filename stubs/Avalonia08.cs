@@ -2,7 +2,6 @@
 // Application.MainWindow, Application.Exit() and AppBuilder.LogToDebug(). Each hands on to
 // Avalonia 11. This is not Avalonia's code.
 using Avalonia.Controls;
-using Avalonia.Controls.ApplicationLifetimes;
 
 namespace Avalonia
 {
@@ -19,12 +18,8 @@ namespace Avalonia
                 set => mainWindow = value;
             }
 
-            /// <summary>Ends the application: closes the main window, which ends Run(window), and shuts a lifetime down.</summary>
-            public void Exit()
-            {
-                mainWindow?.Close();
-                (app.ApplicationLifetime as IControlledApplicationLifetime)?.Shutdown();
-            }
+            /// <summary>Ends the application: closes the main window, which ends Run(window).</summary>
+            public void Exit() => mainWindow?.Close();
         }
 
         extension(AppBuilder builder)
