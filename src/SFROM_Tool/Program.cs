@@ -3,6 +3,8 @@ using Avalonia.Controls;
 
 using System.IO;
 using System.Diagnostics;
+using System.Threading;
+using System.Threading.Tasks;
 
 namespace SFROM_Tool
 {
@@ -36,11 +38,11 @@ namespace SFROM_Tool
             Global.MyConsole("\r\n");
 
             SFROM_Tool.Views.MainWindow startWindow = new SFROM_Tool.Views.MainWindow();
-            app.MainWindow = startWindow;
             // args[0] is never read. Options and paths start at args[1], so with one argument or
             // none the window opens with nothing loaded.
             if (args.Length <= 1)
             {
+                app.MainWindow = startWindow;
                 app.Run(startWindow); //Perform as normal
             }
             else
@@ -129,6 +131,9 @@ namespace SFROM_Tool
                     }
                     else
                         startWindow.LoadRomAsync(startWindow.PendingPath);
+                    // Set once the load has started: a preset picker that the load opens has no
+                    // owner that is not yet shown.
+                    app.MainWindow = startWindow;
                     app.Run(startWindow);
                 }
                 else if (startWindow.PendingPath != string.Empty && startWindow.StatusMessage != string.Empty) //SAVE into a file
@@ -145,11 +150,12 @@ namespace SFROM_Tool
                         if (exIn == ".sfrom")
                         {
                             if (!startWindow.IsRomLoaded)
-                                startWindow.LoadSfromAsync(startWindow.PendingPath, false);
-                            else startWindow.LoadSfromAsync(startWindow.PendingPath, true);
+                                RunUntilLoaded(app, startWindow.LoadSfromAsync(startWindow.PendingPath, false));
+                            else RunUntilLoaded(app, startWindow.LoadSfromAsync(startWindow.PendingPath, true));
                         }
                         else
-                            startWindow.LoadRomAsync(startWindow.PendingPath);
+                            RunUntilLoaded(app, startWindow.LoadRomAsync(startWindow.PendingPath));
+                        app.MainWindow = startWindow;
                         startWindow.ShowAdvancedWindow();
                         app.Run(startWindow);
                     }
@@ -157,14 +163,28 @@ namespace SFROM_Tool
                     {
                         // Without -a the -d letter has no effect. An .sfrom input is always loaded
                         // with false, and any other extension goes to LoadROM unchecked.
-                        if (Path.GetExtension(startWindow.PendingPath) == ".sfrom") startWindow.LoadSfromAsync(startWindow.PendingPath, false);
-                        else startWindow.LoadRomAsync(startWindow.PendingPath);
-                        startWindow.WriteSfromFile(startWindow.StatusMessage);
+                        if (Path.GetExtension(startWindow.PendingPath) == ".sfrom") RunUntilLoaded(app, startWindow.LoadSfromAsync(startWindow.PendingPath, false));
+                        else RunUntilLoaded(app, startWindow.LoadRomAsync(startWindow.PendingPath));
+                        // Nothing loaded (the preset picker was closed without a pick): nothing is written.
+                        if (startWindow.CurrentRom != null)
+                            startWindow.WriteSfromFile(startWindow.StatusMessage);
                         app.Exit(); return;
                     }
 
                 }
             }
+        }
+
+        /// <summary>
+        /// Runs the dispatcher until the load has ended, so that the preset picker it may open can
+        /// be answered before the start goes on.
+        /// </summary>
+        static void RunUntilLoaded(Application app, Task load)
+        {
+            if (load.IsCompleted) return;
+            CancellationTokenSource loaded = new CancellationTokenSource();
+            load.GetAwaiter().OnCompleted(loaded.Cancel);
+            app.Run(loaded.Token);
         }
     }
 }

@@ -29,6 +29,7 @@ namespace SFROM_Tool.Tests
             TextWriter console = Console.Out;
             StringWriter output = new StringWriter();
             Console.SetOut(output);
+            Application.Current.MainWindow = null;
             try
             {
                 Program.Load_SFROM_Tool(Application.Current, new[] { "exe", "-cu", "missing.sfc" });
@@ -36,7 +37,8 @@ namespace SFROM_Tool.Tests
             finally { Console.SetOut(console); }
 
             Assert.Contains("SFROM Tool - Command Line:", output.ToString());
-            Assert.Null(((MainWindow)Application.Current.MainWindow).CurrentRom);
+            // No window is shown: the main window is set only where it is shown.
+            Assert.Null(Application.Current.MainWindow);
         }
     }
 }
