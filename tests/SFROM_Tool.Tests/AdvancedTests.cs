@@ -3,7 +3,9 @@ using System.Linq;
 using System.Threading.Tasks;
 using Avalonia;
 using Avalonia.Controls;
+using Avalonia.Headless;
 using Avalonia.Headless.XUnit;
+using Avalonia.Input;
 using Avalonia.Threading;
 using Core;
 using SFROM_Tool.Views;
@@ -63,6 +65,48 @@ namespace SFROM_Tool.Tests
             saved.LoadFromFile(Path.Combine(folder, "out.sfrom"));
             Assert.Equal(0x88, saved.GetInfo().GetData()[0x500]);
             Assert.Equal(0x55, saved.GetInfo().GetData()[0x200]);
+        }
+
+        [AvaloniaFact]
+        public async Task EditsTypedInTheAdvancedWindowAreInTheSavedFile()
+        {
+            MainWindow window = await LoadedMainWindow(TestFiles.Rom());
+            window.MenuItem_Click_Advanced();
+            Advanced advanced = MainWindow.AdvancedWindow;
+            TextBox title = advanced.Get<TextBox>("NameTextbox");
+            title.Focus();
+
+            advanced.KeyPressQwerty(PhysicalKey.End, RawInputModifiers.None);
+            advanced.KeyTextInput("X");
+            // A ninth character is more than the file holds: rolled back.
+            Assert.Equal("N-SABCDE", title.Text);
+            advanced.KeyPressQwerty(PhysicalKey.Backspace, RawInputModifiers.None);
+            advanced.KeyTextInput("Q");
+            advanced.Get<TextBox>("FlashTextBox").Text = "7F";
+            advanced.Get<ComboBox>("HackTypeComboBox").SelectedIndex = 4;
+            string output = Path.Combine(TestFiles.NewFolder(), "out.sfrom");
+            window.WriteSfromFile(output);
+
+            PatchFile saved = new PatchFile();
+            saved.LoadFromFile(output);
+            Assert.Equal("N-SABCDQ", saved.romTitle);
+            Assert.Equal(0x7Fu, saved.stepLimit);
+            Assert.Equal(5u, saved.optionsFlags);
+            advanced.Close();
+        }
+
+        [AvaloniaFact]
+        public async Task RemovePatchTakesTheSelectedPatchOutOfTheSharedList()
+        {
+            MainWindow window = await LoadedMainWindow(TestFiles.Rom());
+            window.MenuItem_Click_Advanced();
+            Advanced advanced = MainWindow.AdvancedWindow;
+
+            advanced.Get<TreeView>("PatchTreeView").SelectedItem = window.Patches[0];
+            advanced.Get<Button>("RemovePatchButton").RaiseEvent(new Avalonia.Interactivity.RoutedEventArgs(Button.ClickEvent));
+
+            Assert.Equal(new[] { "main" }, window.Patches.Select(group => group.Name));
+            advanced.Close();
         }
 
         [AvaloniaFact]

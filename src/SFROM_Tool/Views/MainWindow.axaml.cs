@@ -60,6 +60,10 @@ namespace SFROM_Tool.Views
 			ExpansionTextBox.PropertyChanged += OnTextBoxPropertyChanged;
 			FlashTextBox.PropertyChanged += OnTextBoxPropertyChanged;
 			ExtraSlider.PropertyChanged += OnSliderPropertyChanged;
+			ExtraComboBox.SelectionChanged += OnComboBoxSelectionChanged;
+			VendorComboBox.SelectionChanged += OnComboBoxSelectionChanged;
+			RomSpeedComboBox.SelectionChanged += OnComboBoxSelectionChanged;
+			HackTypeComboBox.SelectionChanged += OnComboBoxSelectionChanged;
 			// Reading base.Title here gets the title set in the markup, before the version is
 			// appended.
 			Title = base.Title + " v" + Assembly.GetExecutingAssembly().GetName().Version.ToString() + " Advanced Dialog";
@@ -135,6 +139,25 @@ namespace SFROM_Tool.Views
 				TypeTextBox.Text = Owner.CurrentRom.outputCapacity.ToString() + " Bytes";
 			}
 		}
+		/// <summary>
+		/// Writes each selection back, the mapping of RefreshFromSettings the other way round.
+		/// </summary>
+		private void OnComboBoxSelectionChanged(object sender, SelectionChangedEventArgs e)
+		{
+			if (sender == ExtraComboBox)
+				Owner.CurrentRom.headerTypeCode = ExtraComboBox.SelectedIndex == 1 ? 0x32u : 0x3Cu;
+			else if (sender == VendorComboBox)
+				Owner.CurrentRom.patchVersion = (uint)(VendorComboBox.SelectedIndex + 2);
+			else if (sender == RomSpeedComboBox)
+				Owner.CurrentRom.outputSpeed = RomSpeedComboBox.SelectedIndex == 1 ? 0x15u : 0x14u;
+			else if (sender == HackTypeComboBox)
+				Owner.CurrentRom.optionsFlags = HackTypeComboBox.SelectedIndex == 0 ? 0u : (uint)(HackTypeComboBox.SelectedIndex + 1);
+		}
+		/// <summary>
+		/// The box's text read as hex; text that is not hex, such as an emptied box, keeps the value.
+		/// </summary>
+		private static uint HexValue(TextBox box, uint value) =>
+			uint.TryParse(box.Text, NumberStyles.HexNumber, CultureInfo.CurrentCulture, out uint parsed) ? parsed : value;
 
 		private async Task OpenPatchFile_Click()
 		{
@@ -175,6 +198,14 @@ namespace SFROM_Tool.Views
 				OpenPatchFile_Click().GetAwaiter().OnCompleted(() => { });
 			}
 		}
+		private void OnRemovePatchButtonClick(object sender, RoutedEventArgs e)
+		{
+			if (sender == RemovePatchButton)
+			{
+				// A patch nested under the one it requires is not in the shared list, and stays.
+				Owner.Patches.Remove(this.Get<TreeView>("PatchTreeView").SelectedItem as PatchGroup);
+			}
+		}
 		private void OnCloseButtonClick(object sender, RoutedEventArgs e)
 		{
 			if (sender == CloseButton)
@@ -189,18 +220,22 @@ namespace SFROM_Tool.Views
 			if (sender == NameTextbox)
 			{
 				SetNameText((TextBox)sender, e);
+				Owner.CurrentRom.romTitle = NameTextbox.Text;
 			}
 			else if (sender == ExportedTextbox)
 			{
 				SetText((TextBox)sender, e);
+				Owner.CurrentRom.checksumValue = HexValue(ExportedTextbox, Owner.CurrentRom.checksumValue);
 			}
 			else if (sender == ExpansionTextBox)
 			{
 				SetText((TextBox)sender, e);
+				Owner.CurrentRom.stepCount = HexValue(ExpansionTextBox, Owner.CurrentRom.stepCount);
 			}
 			else if (sender == FlashTextBox)
 			{
 				SetText((TextBox)sender, e);
+				Owner.CurrentRom.stepLimit = HexValue(FlashTextBox, Owner.CurrentRom.stepLimit);
 			}
 		}
 		/// <summary>
@@ -269,7 +304,8 @@ namespace SFROM_Tool.Views
 		}
 		private void SetNameText(TextBox sender, AvaloniaPropertyChangedEventArgs e)
 		{
-			Regex regex = new Regex("");
+			// A title the file can't hold: it is written as ASCII and read back as 8 bytes.
+			Regex regex = new Regex(@"[^\x00-\x7F]|[\x00-\x7F]{9}");
 			AvaloniaProperty property = e.Property;
 			if (property.Name == TextBox.TextProperty.Name)
 			{

@@ -237,6 +237,12 @@ namespace SFROM_Tool.Views
                 Extensions = { Strings.cI() }
             });
             saveFileDialog.InitialFileName = CurrentRom.GetInfo().GetFileName();
+            // With -a, the output named on the command line.
+            if (StatusMessage != string.Empty)
+            {
+                saveFileDialog.Directory = Path.GetDirectoryName(StatusMessage);
+                saveFileDialog.InitialFileName = Path.GetFileName(StatusMessage);
+            }
 
             string outputPath = await saveFileDialog.ShowAsync(this);
             if (outputPath.Length > 0)
