@@ -96,6 +96,31 @@ namespace SFROM_Tool.Tests
         }
 
         [AvaloniaFact]
+        public async Task EmptyingAHexBoxByItsSelectionAsItsFirstEditKeepsTheValueFromBefore()
+        {
+            MainWindow window = await LoadedMainWindow(TestFiles.Rom());
+            window.MenuItem_Click_Advanced();
+            Advanced advanced = MainWindow.AdvancedWindow;
+            TextBox limit = advanced.Get<TextBox>("FlashTextBox");
+            limit.Focus();
+
+            // With the caret at the end, as a click there leaves it, deleting the selection moves
+            // the caret before the text changes.
+            advanced.KeyPressQwerty(PhysicalKey.End, RawInputModifiers.None);
+            advanced.KeyPressQwerty(PhysicalKey.A, RawInputModifiers.Control);
+            advanced.KeyPressQwerty(PhysicalKey.Backspace, RawInputModifiers.None);
+            Assert.True(advanced.IsVisible);
+            Assert.Equal("", limit.Text);
+            string output = Path.Combine(TestFiles.NewFolder(), "out.sfrom");
+            window.WriteSfromFile(output);
+
+            PatchFile saved = new PatchFile();
+            saved.LoadFromFile(output);
+            Assert.Equal(0x20u, saved.stepLimit);
+            advanced.Close();
+        }
+
+        [AvaloniaFact]
         public async Task RemovePatchTakesTheSelectedPatchOutOfTheSharedList()
         {
             MainWindow window = await LoadedMainWindow(TestFiles.Rom());

@@ -245,16 +245,18 @@ namespace SFROM_Tool.Views
 		private void SetText(TextBox sender, AvaloniaPropertyChangedEventArgs e)
 		{
 			AvaloniaProperty property = e.Property;
-			// The Text change event arrives before the caret event, so the previous value is
-			// already stored when the check runs.
+			// The Text change event usually arrives before the caret event, so the previous value is
+			// already stored when the check runs. When an edit leaves the caret past the new end
+			// (deleting a selection), the caret event comes first and the check compares with the
+			// text stored at the previous edit; the window's first fill (from null) stores nothing.
 			if (property.Name == TextBox.TextProperty.Name)
 			{
 				if (sender == ExportedTextbox)
-					ExportedString = (string)e.OldValue;
+					ExportedString = (string)e.OldValue ?? ExportedString;
 				else if (sender == ExpansionTextBox)
-					ExpansionPreviousString = (string)e.OldValue;
+					ExpansionPreviousString = (string)e.OldValue ?? ExpansionPreviousString;
 				else if (sender == FlashTextBox)
-					FlashPreviousString = (string)e.OldValue;
+					FlashPreviousString = (string)e.OldValue ?? FlashPreviousString;
 			}
 			else if (property.Name == TextBox.CaretIndexProperty.Name)
 			{
@@ -310,12 +312,12 @@ namespace SFROM_Tool.Views
 			if (property.Name == TextBox.TextProperty.Name)
 			{
 				if (sender == NameTextbox)
-					Name = (string)e.OldValue;
+					Name = (string)e.OldValue ?? Name;
 			}
 			else if (property.Name == TextBox.CaretIndexProperty.Name)
 			{
-				// The check is made on caret moves, after the previous name was stored by the Text
-				// event.
+				// The check is made on caret moves, mostly after the previous name was stored by the
+				// Text event (see SetText for when it comes first).
 				bool invalid = regex.IsMatch(sender.Text);
 				if (invalid)
 				{
