@@ -26,6 +26,15 @@ namespace SFROM_Tool.Tests
             return window;
         }
 
+        static PatchFile SavedAndReadBack(MainWindow window)
+        {
+            string output = Path.Combine(TestFiles.NewFolder(), "out.sfrom");
+            window.WriteSfromFile(output);
+            PatchFile saved = new PatchFile();
+            saved.LoadFromFile(output);
+            return saved;
+        }
+
         [AvaloniaFact]
         public async Task AdvancedShowsThePresetsValuesAndItsSliderSetsTheCapacity()
         {
@@ -59,10 +68,7 @@ namespace SFROM_Tool.Tests
             CheckBoxTreeItem.SetCheckState(added, true);
             window.Patches.Add(added);
 
-            window.WriteSfromFile(Path.Combine(folder, "out.sfrom"));
-
-            PatchFile saved = new PatchFile();
-            saved.LoadFromFile(Path.Combine(folder, "out.sfrom"));
+            PatchFile saved = SavedAndReadBack(window);
             Assert.Equal(0x88, saved.GetInfo().GetData()[0x500]);
             Assert.Equal(0x55, saved.GetInfo().GetData()[0x200]);
         }
@@ -84,11 +90,7 @@ namespace SFROM_Tool.Tests
             advanced.KeyTextInput("Q");
             advanced.Get<TextBox>("FlashTextBox").Text = "7F";
             advanced.Get<ComboBox>("HackTypeComboBox").SelectedIndex = 4;
-            string output = Path.Combine(TestFiles.NewFolder(), "out.sfrom");
-            window.WriteSfromFile(output);
-
-            PatchFile saved = new PatchFile();
-            saved.LoadFromFile(output);
+            PatchFile saved = SavedAndReadBack(window);
             Assert.Equal("N-SABCDQ", saved.romTitle);
             Assert.Equal(0x7Fu, saved.stepLimit);
             Assert.Equal(5u, saved.optionsFlags);
@@ -111,11 +113,7 @@ namespace SFROM_Tool.Tests
             advanced.KeyPressQwerty(PhysicalKey.Backspace, RawInputModifiers.None);
             Assert.True(advanced.IsVisible);
             Assert.Equal("", limit.Text);
-            string output = Path.Combine(TestFiles.NewFolder(), "out.sfrom");
-            window.WriteSfromFile(output);
-
-            PatchFile saved = new PatchFile();
-            saved.LoadFromFile(output);
+            PatchFile saved = SavedAndReadBack(window);
             Assert.Equal(0x20u, saved.stepLimit);
             advanced.Close();
         }
