@@ -168,6 +168,7 @@ namespace Core
         {
             // The archive is accepted if any entry name contains one of the three fragments. Only
             // the first matching entry is returned.
+            if (ListArchiveEntries(f) == null) return null;
             if (!(ListArchiveEntries(f).Any(x => x.Contains(Constants.Strings.aj())) || ListArchiveEntries(f).Any(x => x.Contains(Constants.Strings.aK())) || ListArchiveEntries(f).Any(x => x.Contains(Constants.Strings.ak()))))
             {
                 return null;
@@ -215,7 +216,9 @@ namespace Core
             if (f.Length >= 0xFFFFFF) return null;                  // FIEMWARE LARGER THAN 0XFFFFFF - IMPOSSIBLE
             if (g.Length >= 0xFFFFFF) return null;
             if (f.Length != g.Length) return null;
-            byte[] h = new byte[g.Length];
+            // Room for the worst case, every other byte changed: 6 bytes a record, plus the header
+            // and footer. The buffer is trimmed at the end.
+            byte[] h = new byte[11 + 3 * g.Length];
             h[0] = 0x50;                // P
             h[1] = 0x41;                // A
             h[2] = 0x54;                // T
@@ -224,8 +227,8 @@ namespace Core
             int i = 5;
             int j = -1;
             ushort k = 0;
-            // Each run of differing bytes becomes one record. A run closes at the next equal byte
-            // or at the last index.
+            // Each run of differing bytes becomes one record. A run closes at the next equal byte,
+            // at the last index, or when it reaches 0xFFFF bytes, the most a record can hold.
             for (int n = 0; n < f.Length; n++)
             {
                 if (f[n] != g[n])
@@ -236,7 +239,7 @@ namespace Core
                     }
                     k++;
                 }
-                if (f[n] == g[n] || n == f.Length - 1)
+                if (f[n] == g[n] || n == f.Length - 1 || k == 0xFFFF)
                 {
                     if (j != -1 || k == 0xFFFF)
                     {

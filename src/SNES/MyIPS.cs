@@ -10,7 +10,7 @@ namespace SNES
     {
         internal static byte[] ApplyIPS(string patchPath, byte[] target)
         {
-            var patchFS = new FileStream(patchPath, FileMode.Open, FileAccess.Read);
+            using var patchFS = new FileStream(patchPath, FileMode.Open, FileAccess.Read);
             var patchBytes = new byte[patchFS.Length];
             var x = patchFS.Read(patchBytes, 0, (int)patchFS.Length);
             return ApplyIPS(patchBytes, target);
@@ -220,7 +220,9 @@ namespace SNES
             if (source.Length != target.Length) //can't use IPS
                 return null;
 
-            var temp = new byte[target.Length];
+            // Room for the worst case, every other byte changed: 6 bytes a record, plus the header
+            // and footer. The array is trimmed at the end.
+            var temp = new byte[11 + 3 * target.Length];
 
             //put 'header' in the array
             temp[0] = 0x50;
@@ -232,9 +234,9 @@ namespace SNES
             var j = 5;
             var offset = -1;
             ushort change = 0;
-            // Runs of differing bytes are collected. A run ends at the first equal byte or at the
-            // last index, and then it is written as a record: 3-byte offset, 2-byte length, then
-            // the target bytes.
+            // Runs of differing bytes are collected. A run ends at the first equal byte, at the
+            // last index or at 0xFFFF bytes, and then it is written as a record: 3-byte offset,
+            // 2-byte length, then the target bytes.
             for (var i = 0; i < source.Length; i++)
             {
                 //if the bytes are different
@@ -246,7 +248,7 @@ namespace SNES
                     change++; //1 more byte
                 }
 
-                if (source[i] == target[i] || i == source.Length - 1)
+                if (source[i] == target[i] || i == source.Length - 1 || change == 0xFFFF)
                 {
                     if (offset != -1 ||
                         change ==
