@@ -74,8 +74,8 @@ namespace Core
 				Mk_Button("OK", DialogResult.Ok, true);
 			if (buttons == ButtonSet.YesNo || buttons == ButtonSet.YesNoCancel)
 			{
-				Mk_Button("No", DialogResult.Yes, false);
-				Mk_Button("Yes", DialogResult.No, true);
+				Mk_Button("Yes", DialogResult.Yes, false);
+				Mk_Button("No", DialogResult.No, true);
 			}
 			if (buttons == ButtonSet.OkCancel || buttons == ButtonSet.YesNoCancel)
 				Mk_Button("Cancel", DialogResult.Cancel, true);

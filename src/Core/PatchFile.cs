@@ -358,7 +358,7 @@ namespace Core
             if (File.Exists(outputPath)) File.Delete(outputPath);
 
             if (!File.Exists(outputPath)) {
-                FileStream output = File.Create(outputPath);
+                using FileStream output = File.Create(outputPath);
                 string baseName = BuildBaseName();
 
                 if (useHeader && hasHeaderPatch) {
@@ -458,10 +458,9 @@ namespace Core
             // offset 44 is also not written.
             BitConverter.GetBytes(trailerStart).CopyTo(header, 32);
             byte[] title = Encoding.ASCII.GetBytes(romTitle);
-            // The ASCII title goes in at offset 36. Only 12 bytes remain in the array, so a longer
-            // title makes CopyTo throw. Anything longer than 8 bytes also runs into the map length
-            // slot at 44.
-            title.CopyTo(header, 36);
+            // The ASCII title goes in at offset 36, cut to its 8 bytes so that it stays out of the
+            // map length slot at 44.
+            Array.Copy(title, 0, header, 36, Math.Min(title.Length, 8));
 
             return header;
         }
@@ -624,7 +623,7 @@ namespace Core
                 forwardFile.Write(forwardPatch, 0, forwardPatch.Length);
                 forwardFile.Close();
 
-                Console.WriteLine(Strings.WrotePatchMessage() + Path.Combine(Path.GetFileName(basePath), Strings.ForwardPatchSuffix()) + Strings.MessageEnd());
+                Console.WriteLine(Strings.WrotePatchMessage() + Path.GetFileName(basePath) + Strings.ForwardPatchSuffix() + Strings.MessageEnd());
 
                 byte[] reversePatch = IpsPatcher.CreateIpsPatch(GetInfo().GetData(), rom);
                 if (reversePatch.Length > 8) {
@@ -632,7 +631,7 @@ namespace Core
                     reverseFile.Write(reversePatch, 0, reversePatch.Length);
                     reverseFile.Close();
 
-                    Console.WriteLine(Strings.WrotePatchMessage() + Path.Combine(Path.GetFileName(basePath), Strings.ReversePatchSuffix()) + Strings.MessageEnd());
+                    Console.WriteLine(Strings.WrotePatchMessage() + Path.GetFileName(basePath) + Strings.ReversePatchSuffix() + Strings.MessageEnd());
                 }
             }
         }

@@ -14,7 +14,7 @@ namespace Core
 		/// Program.RunWithArgs decides between opening the GUI and running a command-line
 		/// conversion.
 		/// </summary>
-		public static void Main(string[] args) => BuildAvaloniaApp().Start(AppMain, args);
+		public static void Main(string[] args) => BuildAvaloniaApp().Start(AppMain, Environment.GetCommandLineArgs());
 
 		public static AppBuilder BuildAvaloniaApp()
 			=> AppBuilder.Configure<SFROM_Tool.App>().UsePlatformDetect()
@@ -146,28 +146,31 @@ namespace Core
 						if (extension == ".xml")
 						{
 							if (!Window.IsRomLoaded)
-								Window.LoadSfromAsync(Window.PendingPath, false);
+								SFROM_Tool.Program.RunUntilLoaded(app, Window.LoadSfromAsync(Window.PendingPath, false));
 							else
-								Window.LoadSfromAsync(Window.PendingPath, true);
+								SFROM_Tool.Program.RunUntilLoaded(app, Window.LoadSfromAsync(Window.PendingPath, true));
 						}
 						else
-							Window.LoadRomAsync(Window.PendingPath);
+							SFROM_Tool.Program.RunUntilLoaded(app, Window.LoadRomAsync(Window.PendingPath));
+						app.MainWindow = Window;
 						Window.ShowAdvancedWindow();
+						app.Run(Window);
 					}
 					else
 					{
 						// determine patch type
 						if (Path.GetExtension(Window.PendingPath) != ".xml")
 						{
-							Window.LoadRomAsync(Window.PendingPath);
+							SFROM_Tool.Program.RunUntilLoaded(app, Window.LoadRomAsync(Window.PendingPath));
 						}
 						else
 						{
-							Window.LoadSfromAsync(Window.PendingPath, false);
+							SFROM_Tool.Program.RunUntilLoaded(app, Window.LoadSfromAsync(Window.PendingPath, false));
 						}
-						// Headless conversion: the file is written and the app exits without
-						// showing the window.
-						Window.WriteSfromFile(Window.StatusMessage);
+						// Headless conversion: once the load has ended, the file is written (if
+						// anything loaded) and the app exits without showing the window.
+						if (Window.CurrentRom != null)
+							Window.WriteSfromFile(Window.StatusMessage);
 						app.Exit();
 					}
 				}

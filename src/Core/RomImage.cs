@@ -349,8 +349,8 @@ namespace Core
         }
 
         /// <summary>
-        /// Writes only the title and the two bytes after it. The rom array must be headerless and
-        /// longer than the chosen offset plus 22.
+        /// Writes only the title, the type (chipset) byte and the version byte. The rom array must
+        /// be headerless and longer than the chosen offset plus 27.
         /// </summary>
         public static void WriteHeader(byte[] rom, byte romDeveloperID, string romInternalName, byte romType, byte romVersion)
         {
@@ -360,10 +360,11 @@ namespace Core
             //Replace Rom Info with user defined settings
             System.Array.Copy(Encoding.Default.GetBytes(romInternalName.PadRight(21)), 0, rom, offset, 21);
 
-            //Build the rest of the SNES Header
-            offset += 21;
+            //Build the rest of the SNES Header: the map mode at +21 stays, and the version follows
+            //the sizes, destination and developer id.
+            offset += 22;
             rom[offset] = romType;
-            offset++;
+            offset += 5;
             rom[offset] = romVersion;
         }
 
@@ -650,7 +651,7 @@ namespace Core
 
         /// <summary>
         /// Tries the LoROM header first, then ExHiROM, and falls back to HiROM without checking the
-        /// HiROM header. Offsets here are shifted past a copier header.
+        /// HiROM header, when the image holds one. Offsets here are shifted past a copier header.
         /// </summary>
         private RomMapping DetectMapping()
         {
@@ -698,6 +699,9 @@ namespace Core
                 }
             }
 
+            // An image too small to hold the HiROM header keeps the LoROM one.
+            if (GetData().Length < (GetHasCopierHeader() ? 0x200 : 0) + 0x10000)
+                return RomMapping.LoRom;
             return RomMapping.HiRom;
         }
 

@@ -14,7 +14,7 @@ namespace SFROM_Tool
     /// </summary>
     class Program
     {
-        public static void Main(string[] args) => BuildAvaloniaApp().Start(AppMain, args);
+        public static void Main(string[] args) => BuildAvaloniaApp().Start(AppMain, System.Environment.GetCommandLineArgs());
 
         // Avalonia configuration, don't remove; also used by visual designer.
         public static AppBuilder BuildAvaloniaApp()
@@ -179,7 +179,7 @@ namespace SFROM_Tool
         /// Runs the dispatcher until the load has ended, so that the preset picker it may open can
         /// be answered before the start goes on.
         /// </summary>
-        static void RunUntilLoaded(Application app, Task load)
+        internal static void RunUntilLoaded(Application app, Task load)
         {
             if (load.IsCompleted) return;
             CancellationTokenSource loaded = new CancellationTokenSource();

@@ -157,17 +157,27 @@ namespace SFROM_Tool.Tests
             byte[] rom = TestFiles.Rom();
             TestFiles.PresetWithPatches(rom);
             string folder = TestFiles.NewFolder();
-            MainWindow.AdvancedWindow = null;
             bool bothShown = false;
-            Dispatcher.UIThread.Post(() =>
+            void CloseBothOnceShown()
             {
-                bothShown = Application.Current.MainWindow.IsVisible && MainWindow.AdvancedWindow.IsVisible;
-                MainWindow.AdvancedWindow.Close();
-                Application.Current.MainWindow.Close();
-            });
+                MainWindow.AdvancedWindow = null;
+                Application.Current.MainWindow = null;
+                bothShown = false;
+                Dispatcher.UIThread.Post(() =>
+                {
+                    bothShown = Application.Current.MainWindow.IsVisible && MainWindow.AdvancedWindow.IsVisible;
+                    MainWindow.AdvancedWindow.Close();
+                    Application.Current.MainWindow.Close();
+                });
+            }
 
+            CloseBothOnceShown();
             Program.Load_SFROM_Tool(Application.Current, new[] { "exe", "-a", TestFiles.Write(folder, "game.sfc", rom), Path.Combine(folder, "out.sfrom") });
+            Assert.True(bothShown);
 
+            // The other version's start does the same with -b, for an image under one of its extensions.
+            CloseBothOnceShown();
+            Core.Program.RunWithArgs(Application.Current, new[] { "exe", "-b", TestFiles.Write(folder, "game.ips", rom), Path.Combine(folder, "out.xml") });
             Assert.True(bothShown);
         }
     }

@@ -1,7 +1,12 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
+using System.Threading.Tasks;
 using Avalonia;
+using Avalonia.Controls;
+using Avalonia.Interactivity;
+using Avalonia.Threading;
 using Avalonia.Headless.XUnit;
 using Core;
 using SFROM_Tool.Views;
@@ -39,6 +44,24 @@ namespace SFROM_Tool.Tests
             Assert.Contains("SFROM Tool - Command Line:", output.ToString());
             // No window is shown: the main window is set only where it is shown.
             Assert.Null(Application.Current.MainWindow);
+        }
+
+        [AvaloniaFact]
+        public async Task AYesNoDialogAnswersTheButtonClickedAndNoWhenClosed()
+        {
+            MessageDialog dialog = null;
+            using IDisposable opened = Window.WindowOpenedEvent.AddClassHandler<MessageDialog>((window, _) => dialog = window);
+            async Task<MessageDialog.DialogResult> Answer(string button)
+            {
+                Task<MessageDialog.DialogResult> answer = MessageDialog.ShowAsync(null, "Go on?", "Question", MessageDialog.ButtonSet.YesNo);
+                if (button == null) dialog.Close();
+                else dialog.Get<StackPanel>("StackPanel").Children.OfType<Button>().Single(b => (string)b.Content == button).RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+                return await answer;
+            }
+
+            Assert.Equal(MessageDialog.DialogResult.Yes, await Answer("Yes"));
+            Assert.Equal(MessageDialog.DialogResult.No, await Answer("No"));
+            Assert.Equal(MessageDialog.DialogResult.No, await Answer(null));
         }
     }
 }
