@@ -112,6 +112,8 @@ namespace SFROM_Tool
                 else
                 {
                     //show window and as normal
+                    app.MainWindow = startWindow;
+                    app.Run(startWindow);
                 }
 
 

@@ -98,6 +98,22 @@ namespace SFROM_Tool.Tests
         }
 
         [AvaloniaFact]
+        public async Task ALongPresetTitleShowsAsTheFileHoldsItAndACaretMoveKeepsIt()
+        {
+            MainWindow window = await LoadedMainWindow(TestFiles.Rom());
+            // As a preset's title sets it.
+            window.CurrentRom.romTitle = "A LONG GAME TITLE";
+            window.MenuItem_Click_Advanced();
+            Advanced advanced = MainWindow.AdvancedWindow;
+            advanced.Get<TextBox>("NameTextbox").Focus();
+
+            advanced.KeyPressQwerty(PhysicalKey.End, RawInputModifiers.None);
+
+            Assert.Equal("A LONG G", SavedAndReadBack(window).romTitle);
+            advanced.Close();
+        }
+
+        [AvaloniaFact]
         public async Task EmptyingAHexBoxByItsSelectionAsItsFirstEditKeepsTheValueFromBefore()
         {
             MainWindow window = await LoadedMainWindow(TestFiles.Rom());

@@ -47,6 +47,22 @@ namespace SFROM_Tool.Tests
         }
 
         [AvaloniaFact]
+        public void OptionsWithoutAPathOpenTheWindowWithNothingLoaded()
+        {
+            Application.Current.MainWindow = null;
+            bool shown = false;
+            Dispatcher.UIThread.Post(() =>
+            {
+                shown = Application.Current.MainWindow.IsVisible && ((MainWindow)Application.Current.MainWindow).CurrentRom == null;
+                Application.Current.MainWindow.Close();
+            });
+
+            Program.Load_SFROM_Tool(Application.Current, new[] { "exe", "-p" });
+
+            Assert.True(shown);
+        }
+
+        [AvaloniaFact]
         public async Task AYesNoDialogAnswersTheButtonClickedAndNoWhenClosed()
         {
             MessageDialog dialog = null;
@@ -62,6 +78,35 @@ namespace SFROM_Tool.Tests
             Assert.Equal(MessageDialog.DialogResult.Yes, await Answer("Yes"));
             Assert.Equal(MessageDialog.DialogResult.No, await Answer("No"));
             Assert.Equal(MessageDialog.DialogResult.No, await Answer(null));
+        }
+
+        [AvaloniaFact]
+        public async Task CancellingAFileDialogChangesNothing()
+        {
+            byte[] rom = TestFiles.Rom();
+            TestFiles.PresetWithPatches(rom);
+            MainWindow window = new MainWindow();
+            Application.Current.MainWindow = window;
+            MainWindow.AdvancedWindow = null;
+            await window.LoadRomAsync(TestFiles.Write(TestFiles.NewFolder(), "game.sfc", rom));
+            PatchFile loaded = window.CurrentRom;
+            int patches = window.Patches.Count;
+            window.ShowAdvancedWindow();
+            // The headless platform's file dialogs answer as a cancelled one does.
+            Task Run(object target, string name, params object[] args) =>
+                (Task)target.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(target, args);
+
+            await Run(window, "OpenRomAsync");
+            await Run(window, "OpenSfromAsync", false);
+            await Run(window, "SaveSfromAsync");
+            await Run(window, "PickSrmFileAsync");
+            await Run(window, "PickSramFileAsync");
+            await Run(MainWindow.AdvancedWindow, "OpenPatchFile_Click");
+
+            Assert.Same(loaded, window.CurrentRom);
+            Assert.Equal(patches, window.Patches.Count);
+            MainWindow.AdvancedWindow.Close();
+            MainWindow.AdvancedWindow = null;
         }
     }
 }

@@ -89,7 +89,8 @@ namespace SFROM_Tool.Views
 		}
 		internal void RefreshFromSettings()
 		{
-			NameTextbox.Text = Owner.CurrentRom.romTitle;
+			// The file holds 8 bytes of title (a preset's may be longer): the box shows what it keeps.
+			NameTextbox.Text = Owner.CurrentRom.romTitle.Length > 8 ? Owner.CurrentRom.romTitle.Substring(0, 8) : Owner.CurrentRom.romTitle;
 			ExportedTextbox.Text = Owner.CurrentRom.checksumValue.ToString("X");
 			TypeTextBox.Text = Owner.CurrentRom.outputCapacity.ToString() + " Bytes";
 			ExtraSlider.Value = Owner.CurrentRom.outputCapacity;
@@ -168,9 +169,8 @@ namespace SFROM_Tool.Views
 			ofd.Filters.Add(new FileDialogFilter() { Name = "Supported Config Formats", Extensions = { "xml" } });
 			var result = await ofd.ShowAsync(this);
 			var patch = result;
-			// ShowAsync returns null or an empty array on cancel, and that case is not handled
-			// before patch[0] is read.
-			if (patch[0].Length > 0)
+			// ShowAsync returns null or an empty array on cancel.
+			if (patch?.Length > 0 && patch[0].Length > 0)
 			{
 				MainWindow.ShowStartupBanner();
 				PatchGroup info = new PatchGroup

@@ -201,11 +201,11 @@ namespace SFROM_Tool.Views
                 Extensions = { Strings.W() }
             });
             string[] selectedFiles = await openFileDialog.ShowAsync(this);
-            // Only the first selected file is used, since multiple selection is turned off.
-            if (selectedFiles[0].Length > 0)
+            // Only the first selected file is used, since multiple selection is turned off. A
+            // cancelled dialog gives null or no file.
+            if (selectedFiles?.Length > 0 && selectedFiles[0].Length > 0)
             {
-                // The returned path is URL-decoded before use.
-                string romPath = WebUtility.UrlDecode(selectedFiles[0]);
+                string romPath = selectedFiles[0];
                 AppHelper.Discard(Strings.cH() + romPath);
                 await LoadRomAsync(romPath);
             }
@@ -221,7 +221,7 @@ namespace SFROM_Tool.Views
                 Extensions = { Strings.cI() }
             });
             string[] selectedFiles = await openFileDialog.ShowAsync(this);
-            if (selectedFiles[0].Length > 0)
+            if (selectedFiles?.Length > 0 && selectedFiles[0].Length > 0)
             {
                 await LoadSfromAsync(selectedFiles[0], useSecondFormat);
             }
@@ -245,7 +245,7 @@ namespace SFROM_Tool.Views
             }
 
             string outputPath = await saveFileDialog.ShowAsync(this);
-            if (outputPath.Length > 0)
+            if (outputPath?.Length > 0)
             {
                 WriteSfromFile(outputPath);
             }
@@ -553,14 +553,14 @@ namespace SFROM_Tool.Views
                 Extensions = { Strings.cS() }
             });
             string[] selectedFiles = await openFileDialog.ShowAsync(this);
-            if (selectedFiles[0].Length > 0)
+            if (selectedFiles?.Length > 0 && selectedFiles[0].Length > 0)
             {
                 // trigger dialog
                 var formatSelect = new SRMFormatSelect();
                 // The format must be chosen before the checksum is computed, because FormatId
                 // selects which byte range is hashed.
                 await formatSelect.ShowDialog(this);
-                FileStream inputFile = new FileStream(selectedFiles[0], FileMode.Open, FileAccess.Read);
+                using FileStream inputFile = new FileStream(selectedFiles[0], FileMode.Open, FileAccess.Read);
                 byte[] saveData = new byte[inputFile.Length];
                 inputFile.Read(saveData, 0, (int)saveData.Length);
                 // The output name is fixed rather than derived from the input, so each conversion
@@ -590,9 +590,9 @@ namespace SFROM_Tool.Views
                 Extensions = { Strings.cV() }
             });
             string[] selectedFiles = await openFileDialog.ShowAsync(this);
-            if (selectedFiles[0].Length > 0)
+            if (selectedFiles?.Length > 0 && selectedFiles[0].Length > 0)
             {
-                FileStream inputFile = new FileStream(selectedFiles[0], FileMode.Open, FileAccess.Read);
+                using FileStream inputFile = new FileStream(selectedFiles[0], FileMode.Open, FileAccess.Read);
                 // The input is taken to be the save data followed by a 20-byte trailer, which is
                 // dropped from the output. A file shorter than 20 bytes gives a negative length
                 // and the array allocation throws.
