@@ -168,7 +168,7 @@ namespace Core
         {
             // The archive is accepted if any entry name contains one of the three fragments. Only
             // the first matching entry is returned.
-            if (ListArchiveEntries(f) == null) return null;
+            if (!File.Exists(f)) return null;
             if (!(ListArchiveEntries(f).Any(x => x.Contains(Constants.Strings.aj())) || ListArchiveEntries(f).Any(x => x.Contains(Constants.Strings.aK())) || ListArchiveEntries(f).Any(x => x.Contains(Constants.Strings.ak()))))
             {
                 return null;

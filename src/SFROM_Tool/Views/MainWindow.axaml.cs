@@ -90,7 +90,7 @@ namespace SFROM_Tool.Views
 		internal void RefreshFromSettings()
 		{
 			// The file holds 8 bytes of title (a preset's may be longer): the box shows what it keeps.
-			NameTextbox.Text = Owner.CurrentRom.romTitle.Length > 8 ? Owner.CurrentRom.romTitle.Substring(0, 8) : Owner.CurrentRom.romTitle;
+			NameTextbox.Text = Owner.CurrentRom.romTitle.Substring(0, Math.Min(Owner.CurrentRom.romTitle.Length, 8));
 			ExportedTextbox.Text = Owner.CurrentRom.checksumValue.ToString("X");
 			TypeTextBox.Text = Owner.CurrentRom.outputCapacity.ToString() + " Bytes";
 			ExtraSlider.Value = Owner.CurrentRom.outputCapacity;
