@@ -56,17 +56,17 @@ namespace Core
 					// Flags are single letters that may be combined in one token, for example
 					// "-bi" sets both loaded flags.
 					if (args[1].Contains("b"))
-						Window.IsSfromLoaded = true;
+						Window.showAdvancedWindow = true;
 					if (args[1].Contains("i"))
-						Window.IsRomLoaded = true;
+						Window.fixSFROM = true;
 					if (args[1].Contains("c"))
-						Window.ForceEnabledPatches = true;
+						Window.usePCMAudio = true;
 					if (args[1].Contains("s"))
-						Window.IsBusy = true;
+						Window.consoleDebug = true;
 					if (args[1].Contains("p"))
-						Window.KeepPatches = true;
+						Window.generateUndoPatch = true;
 					// The "s" flag exits immediately, before any file is read.
-					if (Window.IsBusy == true)
+					if (Window.consoleDebug == true)
 					{
 						AppHelper.Log("Silent Mode Enabled");
 						app.Exit();
@@ -81,7 +81,7 @@ namespace Core
 				if (args.Length == 2 + additional_indent)
 				{
 					if (File.Exists(args[1 + additional_indent]))
-						Window.PendingPath = args[1 + additional_indent];
+						Window.inputFile = args[1 + additional_indent];
 					else
 					{
 						app.Exit();
@@ -94,10 +94,8 @@ namespace Core
 					// directory, otherwise the program exits.
 					if (File.Exists(args[1 + additional_indent]) && Directory.Exists(Path.GetDirectoryName(args[2 + additional_indent])) && Path.GetExtension(args[2 + additional_indent]) == ".xml")
 					{
-						Window.PendingPath = args[1 + additional_indent];
-						// StatusMessage holds the output path in this mode, and is later passed to
-						// WriteSfromFile.
-						Window.StatusMessage = args[2 + additional_indent];
+						Window.inputFile = args[1 + additional_indent];
+						Window.outputFile = args[2 + additional_indent];
 					}
 					else
 					{
@@ -107,10 +105,10 @@ namespace Core
 				}
 
 				// One file argument: load it into the window and keep the GUI open.
-				if (Window.PendingPath != string.Empty && Window.StatusMessage == string.Empty)
+				if (Window.inputFile != string.Empty && Window.outputFile == string.Empty)
 				{
 					// determine patch type
-					string extension = Path.GetExtension(Window.PendingPath);
+					string extension = Path.GetExtension(Window.inputFile);
 					// The extension comparison is case-sensitive, so ".IPS" is rejected.
 					if (extension != ".ips" && extension != ".bps" && extension != ".ppf" && extension != ".ups" && extension != ".aspatch0" && extension != ".mod" && extension != ".xml")
 					{
@@ -120,23 +118,23 @@ namespace Core
 
 					if (extension == ".xml")
 					{
-						if (!Window.IsRomLoaded)
-							Window.LoadSfromAsync(Window.PendingPath, false);
+						if (!Window.fixSFROM)
+							Window.LoadSfromAsync(Window.inputFile, false);
 						else
-							Window.LoadSfromAsync(Window.PendingPath, true);
+							Window.LoadSfromAsync(Window.inputFile, true);
 					}
 					else
-						Window.LoadRomAsync(Window.PendingPath);
+						Window.LoadRomAsync(Window.inputFile);
 					app.Run(Window);
 				}
-				else if (Window.PendingPath != string.Empty && Window.StatusMessage != string.Empty)
+				else if (Window.inputFile != string.Empty && Window.outputFile != string.Empty)
 				{
 					// The "b" flag with an output path opens the advanced window instead of
 					// writing the file directly.
-					if (Window.IsSfromLoaded)
+					if (Window.showAdvancedWindow)
 					{
 						// determine patch type
-						string extension = Path.GetExtension(Window.PendingPath);
+						string extension = Path.GetExtension(Window.inputFile);
 						if (extension != ".ips" && extension != ".bps" && extension != ".ppf" && extension != ".ups" && extension != ".aspatch0" && extension != ".mod" && extension != ".xml")
 						{
 							app.Exit();
@@ -145,13 +143,13 @@ namespace Core
 
 						if (extension == ".xml")
 						{
-							if (!Window.IsRomLoaded)
-								SFROM_Tool.Program.RunUntilLoaded(app, Window.LoadSfromAsync(Window.PendingPath, false));
+							if (!Window.fixSFROM)
+								SFROM_Tool.Program.RunUntilLoaded(app, Window.LoadSfromAsync(Window.inputFile, false));
 							else
-								SFROM_Tool.Program.RunUntilLoaded(app, Window.LoadSfromAsync(Window.PendingPath, true));
+								SFROM_Tool.Program.RunUntilLoaded(app, Window.LoadSfromAsync(Window.inputFile, true));
 						}
 						else
-							SFROM_Tool.Program.RunUntilLoaded(app, Window.LoadRomAsync(Window.PendingPath));
+							SFROM_Tool.Program.RunUntilLoaded(app, Window.LoadRomAsync(Window.inputFile));
 						app.MainWindow = Window;
 						Window.ShowAdvancedWindow();
 						app.Run(Window);
@@ -159,18 +157,18 @@ namespace Core
 					else
 					{
 						// determine patch type
-						if (Path.GetExtension(Window.PendingPath) != ".xml")
+						if (Path.GetExtension(Window.inputFile) != ".xml")
 						{
-							SFROM_Tool.Program.RunUntilLoaded(app, Window.LoadRomAsync(Window.PendingPath));
+							SFROM_Tool.Program.RunUntilLoaded(app, Window.LoadRomAsync(Window.inputFile));
 						}
 						else
 						{
-							SFROM_Tool.Program.RunUntilLoaded(app, Window.LoadSfromAsync(Window.PendingPath, false));
+							SFROM_Tool.Program.RunUntilLoaded(app, Window.LoadSfromAsync(Window.inputFile, false));
 						}
 						// Headless conversion: once the load has ended, the file is written (if
 						// anything loaded) and the app exits without showing the window.
 						if (Window.CurrentRom != null)
-							Window.WriteSfromFile(Window.StatusMessage);
+							Window.WriteSfromFile(Window.outputFile);
 						app.Exit();
 					}
 				}

@@ -56,21 +56,21 @@ namespace SFROM_Tool
                 {
                     //-a
                     if (args[1].Contains("a"))
-                        startWindow.IsSfromLoaded = true;
+                        startWindow.showAdvancedWindow = true;
                     //-d
                     if (args[1].Contains("d"))
-                        startWindow.IsRomLoaded = true;
+                        startWindow.fixSFROM = true;
                     //-p
                     if (args[1].Contains("p"))
-                        startWindow.ForceEnabledPatches = true;
+                        startWindow.usePCMAudio = true;
                     //-c
                     if (args[1].Contains("c"))
-                        startWindow.IsBusy = true;
+                        startWindow.consoleDebug = true;
                     //-u
                     if (args[1].Contains("u"))
-                        startWindow.KeepPatches = true;
+                        startWindow.generateUndoPatch = true;
                     //console return
-                    if (startWindow.IsBusy)
+                    if (startWindow.consoleDebug)
                     {
                         // With -c the usage text is printed and the program exits before any path
                         // is read, whatever other letters are given.
@@ -87,7 +87,7 @@ namespace SFROM_Tool
                 {
                     if (File.Exists(args[1 + argsPre]))//Windows fix
                     {
-                        startWindow.PendingPath = args[1 + argsPre];
+                        startWindow.inputFile = args[1 + argsPre];
                     }
                     else
                     {
@@ -101,8 +101,8 @@ namespace SFROM_Tool
                     // gives an empty directory name, which Directory.Exists rejects.
                     if (File.Exists(args[1+argsPre]) && Directory.Exists(Path.GetDirectoryName(args[2 + argsPre])) && Path.GetExtension(args[2 + argsPre]) == ".sfrom")
                     {
-                        startWindow.PendingPath = args[1 + argsPre];
-                        startWindow.StatusMessage = args[2 + argsPre];
+                        startWindow.inputFile = args[1 + argsPre];
+                        startWindow.outputFile = args[2 + argsPre];
                     }
                     else
                     {
@@ -118,45 +118,45 @@ namespace SFROM_Tool
 
 
                 // An input with an unsupported extension exits without any message.
-                if (startWindow.PendingPath != string.Empty && startWindow.StatusMessage == string.Empty) //Load Info
+                if (startWindow.inputFile != string.Empty && startWindow.outputFile == string.Empty) //Load Info
                 {
-                    string exIn = Path.GetExtension(startWindow.PendingPath);
+                    string exIn = Path.GetExtension(startWindow.inputFile);
                     if (exIn != ".sfc" && exIn != ".smc" && exIn != ".rom" && exIn != ".fig" && exIn != ".mgd" && exIn != ".swc" && exIn != ".sfrom") //Exit on no program load
                     {
                         app.Exit(); return;
                     }
                     if (exIn == ".sfrom")
                     {
-                        if (!startWindow.IsRomLoaded)
-                            startWindow.LoadSfromAsync(startWindow.PendingPath, false);
-                        else startWindow.LoadSfromAsync(startWindow.PendingPath, true);
+                        if (!startWindow.fixSFROM)
+                            startWindow.LoadSfromAsync(startWindow.inputFile, false);
+                        else startWindow.LoadSfromAsync(startWindow.inputFile, true);
                     }
                     else
-                        startWindow.LoadRomAsync(startWindow.PendingPath);
+                        startWindow.LoadRomAsync(startWindow.inputFile);
                     // Set once the load has started: a preset picker that the load opens has no
                     // owner that is not yet shown.
                     app.MainWindow = startWindow;
                     app.Run(startWindow);
                 }
-                else if (startWindow.PendingPath != string.Empty && startWindow.StatusMessage != string.Empty) //SAVE into a file
+                else if (startWindow.inputFile != string.Empty && startWindow.outputFile != string.Empty) //SAVE into a file
                 {
                     // With -a the image loads the same way and the advanced window opens, where
                     // saving waits for the user.
-                    if (startWindow.IsSfromLoaded)
+                    if (startWindow.showAdvancedWindow)
                     {
-                        string exIn = Path.GetExtension(startWindow.PendingPath);
+                        string exIn = Path.GetExtension(startWindow.inputFile);
                         if (exIn != ".sfc" && exIn != ".smc" && exIn != ".rom" && exIn != ".fig" && exIn != ".mgd" && exIn != ".swc" && exIn != ".sfrom") //Exit on no program load
                         {
                             app.Exit(); return;
                         }
                         if (exIn == ".sfrom")
                         {
-                            if (!startWindow.IsRomLoaded)
-                                RunUntilLoaded(app, startWindow.LoadSfromAsync(startWindow.PendingPath, false));
-                            else RunUntilLoaded(app, startWindow.LoadSfromAsync(startWindow.PendingPath, true));
+                            if (!startWindow.fixSFROM)
+                                RunUntilLoaded(app, startWindow.LoadSfromAsync(startWindow.inputFile, false));
+                            else RunUntilLoaded(app, startWindow.LoadSfromAsync(startWindow.inputFile, true));
                         }
                         else
-                            RunUntilLoaded(app, startWindow.LoadRomAsync(startWindow.PendingPath));
+                            RunUntilLoaded(app, startWindow.LoadRomAsync(startWindow.inputFile));
                         app.MainWindow = startWindow;
                         startWindow.ShowAdvancedWindow();
                         app.Run(startWindow);
@@ -165,11 +165,11 @@ namespace SFROM_Tool
                     {
                         // Without -a the -d letter has no effect. An .sfrom input is always loaded
                         // with false, and any other extension goes to LoadROM unchecked.
-                        if (Path.GetExtension(startWindow.PendingPath) == ".sfrom") RunUntilLoaded(app, startWindow.LoadSfromAsync(startWindow.PendingPath, false));
-                        else RunUntilLoaded(app, startWindow.LoadRomAsync(startWindow.PendingPath));
+                        if (Path.GetExtension(startWindow.inputFile) == ".sfrom") RunUntilLoaded(app, startWindow.LoadSfromAsync(startWindow.inputFile, false));
+                        else RunUntilLoaded(app, startWindow.LoadRomAsync(startWindow.inputFile));
                         // Nothing loaded (the preset picker was closed without a pick): nothing is written.
                         if (startWindow.CurrentRom != null)
-                            startWindow.WriteSfromFile(startWindow.StatusMessage);
+                            startWindow.WriteSfromFile(startWindow.outputFile);
                         app.Exit(); return;
                     }
 

@@ -23,13 +23,13 @@ namespace SFROM_Tool.Views
     {
         public ObservableCollection<PatchGroup> Patches { get => patches; set => patches = value; }
         internal PatchFile CurrentRom;
-        internal bool ForceEnabledPatches = false;
-        internal bool IsSfromLoaded = false;
-        internal bool IsRomLoaded = false;
-        internal bool IsBusy = false;
-        internal bool KeepPatches = false;
-        internal string PendingPath = string.Empty;
-        internal string StatusMessage = string.Empty;
+        internal bool usePCMAudio = false;
+        internal bool showAdvancedWindow = false;
+        internal bool fixSFROM = false;
+        internal bool consoleDebug = false;
+        internal bool generateUndoPatch = false;
+        internal string inputFile = string.Empty;
+        internal string outputFile = string.Empty;
         internal static Advanced AdvancedWindow = null;
         private string baseTitle;
         private ObservableCollection<PatchGroup> patches;
@@ -136,7 +136,7 @@ namespace SFROM_Tool.Views
                     // A patch starts checked only when its maximum input is greater than zero,
                     // unless it is forced on just below.
                     bool isChecked = CurrentRom.GetSource().GetMaxInputByName(patchName) > 0 ? true : false;    // only checked if higher than 0
-                    if (isSpecial && ForceEnabledPatches) { isChecked = true; }
+                    if (isSpecial && usePCMAudio) { isChecked = true; }
                     string tooltip = CurrentRom.GetSource().GetRomMapByName(patchName);
                     PatchGroup group = new PatchGroup()
                     {
@@ -238,10 +238,10 @@ namespace SFROM_Tool.Views
             });
             saveFileDialog.InitialFileName = CurrentRom.GetInfo().GetFileName();
             // With -a, the output named on the command line.
-            if (StatusMessage != string.Empty)
+            if (outputFile != string.Empty)
             {
-                saveFileDialog.Directory = Path.GetDirectoryName(StatusMessage);
-                saveFileDialog.InitialFileName = Path.GetFileName(StatusMessage);
+                saveFileDialog.Directory = Path.GetDirectoryName(outputFile);
+                saveFileDialog.InitialFileName = Path.GetFileName(outputFile);
             }
 
             string outputPath = await saveFileDialog.ShowAsync(this);
@@ -413,9 +413,9 @@ namespace SFROM_Tool.Views
 
         internal void WriteSfromFile(string outputPath)
         {
-            // Saves with the current patch tree. KeepPatches is passed through, and the last flag
-            // is always false here.
-            CurrentRom.Save(outputPath, Patches.ToList(), KeepPatches, false);
+            // Saves with the current patch tree. generateUndoPatch is passed through, and the last
+            // flag is always false here.
+            CurrentRom.Save(outputPath, Patches.ToList(), generateUndoPatch, false);
             // Console Log
             string message = Strings.Cv() + Path.GetFileName(outputPath) + Strings.CW();
             Console.WriteLine(message);
