@@ -31,14 +31,14 @@ internal static class Constants
     internal static class Strings
     {
         // Files and folders next to the program (AppHelper.GetAppFilePath)
-        internal static string v() => "settings";
-        internal static string q() => Path.Combine(v(), "database.cache.xml");
-        internal static string CX() => Path.Combine(v(), "tip.count");
-        internal static string Cy() => Path.Combine(v(), "banner.count");
+        internal static string SettingsFolder() => "settings";
+        internal static string DatabaseCacheFile() => Path.Combine(SettingsFolder(), "database.cache.xml");
+        internal static string TipCounterFile() => Path.Combine(SettingsFolder(), "tip.count");
+        internal static string BannerCounterFile() => Path.Combine(SettingsFolder(), "banner.count");
         internal static string PatchFolder() => "patches";
 
         // Preset database
-        internal static string a() => "name";
+        internal static string NameAttribute() => "name";
         internal static string FlaggedNodeName() => "flagged";
 
         // Patch ids a preset lists, their group names and their entries in a patch archive
@@ -48,16 +48,12 @@ internal static class Constants
         internal static string HeaderPatchGroup() => HeaderPatchKey();
         internal static string TrailerPatchKey() => "extra";
         internal static string TrailerPatchGroup() => TrailerPatchKey();
-        internal static string Cu() => "builtin";
-        internal static string IgnoredPatchKey() => Cu();
-        internal static string ao() => "Built-in fix";
-        internal static string BuiltInPatchGroup() => ao();
-        internal static string CV() => "Stores to register $420D are cleared, so the image keeps its speed setting.";
-        internal static string aP() => HeaderPatchKey();
-        internal static string aD() => MainPatchKey();
-        internal static string at() => "fastrom";
-        internal static string aq() => "skipintro";
-        internal static string aX() => "cheats";
+        internal static string IgnoredPatchKey() => "builtin";
+        internal static string BuiltInPatchGroup() => "Built-in fix";
+        internal static string BuiltInPatchToolTip() => "Stores to register $420D are cleared, so the image keeps its speed setting.";
+        internal static string FastRomPatchKey() => "fastrom";
+        internal static string SkipIntroPatchKey() => "skipintro";
+        internal static string CheatsPatchKey() => "cheats";
         internal static string PatchSuffix() => ".ips";
         internal static string HeaderPatchSuffix() => "_pcm.ips";
         internal static string HeaderDataSuffix() => "_pcm.hdr";
@@ -156,90 +152,90 @@ internal static class Constants
         internal static string ChipsetF9() => "ROM + SPC7110 + RTC + RAM + Battery";
 
         // IpsPatcher.ExtractMatchingEntry: an archive entry that holds an image
-        internal static string aj() => ".smc";
-        internal static string aK() => ".sfc";
-        internal static string ak() => ".sfrom";
+        internal static string SmcExtension() => ".smc";
+        internal static string SfcExtension() => ".sfc";
+        internal static string SfromExtension() => ".sfrom";
 
         // MainWindow: control names, as in MainWindow.axaml
-        internal static string Cj() => "SaveMenuItem";
-        internal static string CK() => "AdvancedMenuItem";
-        internal static string Ck() => "CardInfoTextBox";
-        internal static string CL() => "StatusTextBox";
-        internal static string Cl() => "DatabaseTextBox";
-        internal static string CM() => "DefaultImage";
-        internal static string Cm() => "FlaggedImage";
-        internal static string CN() => "DejaVu Sans Mono, Courier New, monospace";
-        internal static string bU() => " v";
-        internal static string Cn() => "";
+        internal static string SaveMenuItemName() => "SaveMenuItem";
+        internal static string AdvancedMenuItemName() => "AdvancedMenuItem";
+        internal static string CardInfoTextBoxName() => "CardInfoTextBox";
+        internal static string StatusTextBoxName() => "StatusTextBox";
+        internal static string DatabaseTextBoxName() => "DatabaseTextBox";
+        internal static string DefaultImageName() => "DefaultImage";
+        internal static string FlaggedImageName() => "FlaggedImage";
+        internal static string CardInfoFont() => "DejaVu Sans Mono, Courier New, monospace";
+        internal static string VersionPrefix() => " v";
+        internal static string VersionSuffix() => "";
 
         // MainWindow: the info card
-        internal static string CO() => "Title: ";
-        internal static string Co() => "\nRegion: ";
-        internal static string CP() => "\nVersion: ";
-        internal static string Cp() => "\nMap mode: ";
-        internal static string CQ() => "\nChipset: ";
-        internal static string Cq() => "\nROM size: ";
-        internal static string CR() => " Mbit";
-        internal static string Cr() => "\nRAM size: ";
-        internal static string Cs() => " KB";
-        internal static string CS() => "-";
-        internal static string aS() => "";
-        internal static string bl() => "\n";
-        internal static string CT() => "\nCRC32: ";
-        internal static string Ct() => "\nMD5: ";
-        internal static string CU() => "\nSHA-1: ";
+        internal static string CardTitle() => "Title: ";
+        internal static string CardRegion() => "\nRegion: ";
+        internal static string CardVersion() => "\nVersion: ";
+        internal static string CardMapMode() => "\nMap mode: ";
+        internal static string CardChipset() => "\nChipset: ";
+        internal static string CardRomSize() => "\nROM size: ";
+        internal static string CardRomSizeUnit() => " Mbit";
+        internal static string CardRamSize() => "\nRAM size: ";
+        internal static string CardRamSizeUnit() => " KB";
+        internal static string Dash() => "-";
+        internal static string EmptyText() => "";
+        internal static string LineBreak() => "\n";
+        internal static string CardCrc32() => "\nCRC32: ";
+        internal static string CardMd5() => "\nMD5: ";
+        internal static string CardSha1() => "\nSHA-1: ";
 
         // MainWindow: file dialogs
-        internal static string cF() => "ROM images";
-        internal static string cf() => "sfc";
-        internal static string cG() => "smc";
-        internal static string cg() => "zip";
-        internal static string cE() => "All files";
-        internal static string W() => "*";
-        internal static string ci() => ".zip";
-        internal static string ch() => "SFROM files";
-        internal static string cI() => "sfrom";
-        internal static string cr() => "SRM saves";
-        internal static string cS() => "srm";
-        internal static string cu() => "SRAM saves";
-        internal static string cV() => "sram";
-        internal static string cs() => "cartridge.sram";
-        internal static string cT() => "cartridge.sram.hash";
-        internal static string cv() => ".srm";
+        internal static string RomFilterName() => "ROM images";
+        internal static string SfcFilterExtension() => "sfc";
+        internal static string SmcFilterExtension() => "smc";
+        internal static string ZipFilterExtension() => "zip";
+        internal static string AllFilesFilterName() => "All files";
+        internal static string AllFilesFilterExtension() => "*";
+        internal static string ZipPathMarker() => ".zip";
+        internal static string SfromFilterName() => "SFROM files";
+        internal static string SfromFilterExtension() => "sfrom";
+        internal static string SrmFilterName() => "SRM saves";
+        internal static string SrmFilterExtension() => "srm";
+        internal static string SramFilterName() => "SRAM saves";
+        internal static string SramFilterExtension() => "sram";
+        internal static string SramFileName() => "cartridge.sram";
+        internal static string SramHashFileName() => "cartridge.sram.hash";
+        internal static string SrmExtension() => ".srm";
 
         // MainWindow: loading and saving
-        internal static string cH() => "Opening ";
-        internal static string cJ() => "Presets matched: ";
-        internal static string cK() => "Preset picked: ";
-        internal static string cj() => "Preset \"";
-        internal static string CW() => "\".";
-        internal static string BC() => " Several presets match: pick one.";
-        internal static string ck() => "Loaded ROM \"";
-        internal static string cL() => " - ROM";
-        internal static string cl() => "ROM loaded.";
-        internal static string cM() => " Its 512-byte copier header was removed.";
-        internal static string cm() => "Loaded SFROM \"";
-        internal static string cN() => "SFROM loaded and set up again from the database.";
-        internal static string cn() => " - SFROM [stage ";
-        internal static string cO() => "]";
-        internal static string co() => "SFROM loaded: stage 0, the basic header.";
-        internal static string cP() => "SFROM loaded: stage 2, no trailer marker.";
-        internal static string cp() => "SFROM loaded: stage 3, with a capacity.";
-        internal static string cQ() => "SFROM loaded [stage ";
-        internal static string cq() => " - SFROM [not valid]";
-        internal static string cR() => "SFROM loaded, but its sizes are not aligned: it is not valid.";
-        internal static string Cv() => "Saved \"";
-        internal static string Cw() => "Database reimported.";
+        internal static string OpeningMessage() => "Opening ";
+        internal static string PresetsMatchedMessage() => "Presets matched: ";
+        internal static string PresetPickedMessage() => "Preset picked: ";
+        internal static string PresetMessage() => "Preset \"";
+        internal static string QuoteEnd() => "\".";
+        internal static string PickPresetMessage() => " Several presets match: pick one.";
+        internal static string LoadedRomMessage() => "Loaded ROM \"";
+        internal static string RomTitleSuffix() => " - ROM";
+        internal static string RomLoadedStatus() => "ROM loaded.";
+        internal static string CopierHeaderRemovedStatus() => " Its 512-byte copier header was removed.";
+        internal static string LoadedSfromMessage() => "Loaded SFROM \"";
+        internal static string SfromSetUpAgainStatus() => "SFROM loaded and set up again from the database.";
+        internal static string StageTitle() => " - SFROM [stage ";
+        internal static string StageEnd() => "]";
+        internal static string Stage0Status() => "SFROM loaded: stage 0, the basic header.";
+        internal static string Stage2Status() => "SFROM loaded: stage 2, no trailer marker.";
+        internal static string Stage3Status() => "SFROM loaded: stage 3, with a capacity.";
+        internal static string StageStatus() => "SFROM loaded [stage ";
+        internal static string InvalidSfromTitle() => " - SFROM [not valid]";
+        internal static string InvalidSfromStatus() => "SFROM loaded, but its sizes are not aligned: it is not valid.";
+        internal static string SavedMessage() => "Saved \"";
+        internal static string DatabaseReimportedStatus() => "Database reimported.";
 
         // MainWindow: message boxes
-        internal static string CY() => "Tip";
-        internal static string Cx() => "A patch with no name is checked. It is applied as it is, with no preset behind it.";
-        internal static string CZ() => "Patches added here are applied last, after the preset's patches, in the order of the list. Save writes them into the file; uncheck one to leave it out.";
-        internal static string ca() => "About";
-        internal static string Cz() => "SFROM Tool\nVersion ";
-        internal static string cA() => "";
-        internal static string cU() => "Done";
-        internal static string ct() => "cartridge.sram and cartridge.sram.hash were written beside the save.";
-        internal static string cW() => "The .srm save was written beside the file.";
+        internal static string TipTitle() => "Tip";
+        internal static string StartupTipText() => "A patch with no name is checked. It is applied as it is, with no preset behind it.";
+        internal static string StartupBannerText() => "Patches added here are applied last, after the preset's patches, in the order of the list. Save writes them into the file; uncheck one to leave it out.";
+        internal static string AboutTitle() => "About";
+        internal static string AboutText() => "SFROM Tool\nVersion ";
+        internal static string AboutTextEnd() => "";
+        internal static string DoneTitle() => "Done";
+        internal static string SramWrittenText() => "cartridge.sram and cartridge.sram.hash were written beside the save.";
+        internal static string SrmWrittenText() => "The .srm save was written beside the file.";
     }
 }

@@ -168,7 +168,7 @@ namespace Core
             // The archive is accepted if any entry name contains one of the three fragments. Only
             // the first matching entry is returned.
             if (!File.Exists(archivePath)) return null;
-            if (!(ListArchiveEntries(archivePath).Any(x => x.Contains(Constants.Strings.aj())) || ListArchiveEntries(archivePath).Any(x => x.Contains(Constants.Strings.aK())) || ListArchiveEntries(archivePath).Any(x => x.Contains(Constants.Strings.ak()))))
+            if (!(ListArchiveEntries(archivePath).Any(x => x.Contains(Constants.Strings.SmcExtension())) || ListArchiveEntries(archivePath).Any(x => x.Contains(Constants.Strings.SfcExtension())) || ListArchiveEntries(archivePath).Any(x => x.Contains(Constants.Strings.SfromExtension()))))
             {
                 return null;
             }
@@ -178,7 +178,7 @@ namespace Core
                 var reader = ReaderFactory.Open(stream);
                 while (reader.MoveToNextEntry())
                 {
-                    if (reader.Entry.Key.Contains(Constants.Strings.aj()) || reader.Entry.Key.Contains(Constants.Strings.aK()) || reader.Entry.Key.Contains(Constants.Strings.ak()))
+                    if (reader.Entry.Key.Contains(Constants.Strings.SmcExtension()) || reader.Entry.Key.Contains(Constants.Strings.SfcExtension()) || reader.Entry.Key.Contains(Constants.Strings.SfromExtension()))
                     {
                         using (MemoryStream ms = new MemoryStream())
                         {

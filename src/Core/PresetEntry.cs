@@ -42,7 +42,7 @@ namespace Core
         /// </summary>
         internal static void MergeRomFiles()
         {
-            string cachePath = AppHelper.GetAppFilePath(Strings.q());
+            string cachePath = AppHelper.GetAppFilePath(Strings.DatabaseCacheFile());
             if (File.Exists(cachePath)) return;
             XmlDocument cache = new XmlDocument();
             XmlElement root = cache.CreateElement(RootName);
@@ -65,15 +65,15 @@ namespace Core
         internal static List<XmlNode> FindEntries(RomImage rom)
         {
             XmlDocument cache = new XmlDocument();
-            cache.Load(AppHelper.GetAppFilePath(Strings.q()));
+            cache.Load(AppHelper.GetAppFilePath(Strings.DatabaseCacheFile()));
             string sha1 = Convert.ToHexString(rom.GetSha1());
             return cache.GetElementsByTagName(PresetName).Cast<XmlNode>()
                 .Where(entry => string.Equals(Attribute(entry, "sha1", null), sha1, StringComparison.OrdinalIgnoreCase)).ToList();
         }
 
         internal bool HasCurrentNode() => node != null;
-        internal string GetName() => Attribute(node, Strings.a(), string.Empty);
-        internal string GetPlatform() => Attribute(node?.ParentNode, Strings.a(), string.Empty);
+        internal string GetName() => Attribute(node, Strings.NameAttribute(), string.Empty);
+        internal string GetPlatform() => Attribute(node?.ParentNode, Strings.NameAttribute(), string.Empty);
         internal string GetProductId() => Attribute(node, "product", null);
         internal RomMapMode GetMapMode() => Enum.TryParse(Attribute(node, "region", null), true, out RomMapMode mode) ? mode : RomMapMode.None;
 
@@ -89,7 +89,7 @@ namespace Core
 
         // Patches: their ids, their archives, and each one's entry prefix, requirement, level and tooltip
         internal List<string> GetPresetIds() => Children(PatchName).Select(patch => Attribute(patch, "id", string.Empty)).ToList();
-        internal List<string> GetRomFileNames() => Children(ArchiveName).Select(archive => Attribute(archive, Strings.a(), string.Empty)).ToList();
+        internal List<string> GetRomFileNames() => Children(ArchiveName).Select(archive => Attribute(archive, Strings.NameAttribute(), string.Empty)).ToList();
         internal string GetProductIdByName(string id) => Attribute(GetPatch(id), "entry", string.Empty);
         internal string GetPresetIdByName(string id) => Attribute(GetPatch(id), "requires", string.Empty);
         internal int GetMaxInputByName(string id) => int.Parse(Attribute(GetPatch(id), "level", "0"), CultureInfo.InvariantCulture);

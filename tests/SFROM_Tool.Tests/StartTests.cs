@@ -19,13 +19,13 @@ namespace SFROM_Tool.Tests
         [AvaloniaFact]
         public void MainWindowShowsTheVersionAndMakesTheSettingsFolderAndCache()
         {
-            string settings = AppHelper.GetAppFilePath(Constants.Strings.v());
+            string settings = AppHelper.GetAppFilePath(Constants.Strings.SettingsFolder());
             if (Directory.Exists(settings)) Directory.Delete(settings, true);
 
             MainWindow window = new MainWindow();
 
             Assert.Equal("SFROM Tool v" + typeof(MainWindow).Assembly.GetName().Version, window.Title);
-            Assert.True(File.Exists(AppHelper.GetAppFilePath(Constants.Strings.q())));
+            Assert.True(File.Exists(AppHelper.GetAppFilePath(Constants.Strings.DatabaseCacheFile())));
         }
 
         [AvaloniaFact]

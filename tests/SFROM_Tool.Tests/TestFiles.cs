@@ -68,11 +68,11 @@ namespace SFROM_Tool.Tests
         /// </summary>
         internal static void Database(string sections)
         {
-            Directory.CreateDirectory(AppHelper.GetAppFilePath(Constants.Strings.v()));
+            Directory.CreateDirectory(AppHelper.GetAppFilePath(Constants.Strings.SettingsFolder()));
             string folder = AppHelper.GetAppFilePath("database");
             Directory.CreateDirectory(folder);
             File.WriteAllText(Path.Combine(folder, "tests.xml"), "<database>" + sections + "</database>");
-            File.Delete(AppHelper.GetAppFilePath(Constants.Strings.q()));
+            File.Delete(AppHelper.GetAppFilePath(Constants.Strings.DatabaseCacheFile()));
             PresetEntry.MergeRomFiles();
         }
 

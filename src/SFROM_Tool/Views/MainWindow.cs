@@ -47,16 +47,16 @@ namespace SFROM_Tool.Views
             // Set before the markup loads: the patch tree binds to it there.
             Patches = new ObservableCollection<PatchGroup>();
             this.InitializeComponent();
-            patchMenuItem1 = this.Get<MenuItem>(Strings.Cj());
-            patchMenuItem2 = this.Get<MenuItem>(Strings.CK());
-            cardInfoTextBox = this.Get<TextBox>(Strings.Ck());
-            statusTextBox = this.Get<TextBox>(Strings.CL());
-            databaseTextBox = this.Get<TextBox>(Strings.Cl());
-            defaultImage = this.Get<Image>(Strings.CM());
-            flaggedImage = this.Get<Image>(Strings.Cm());
-            cardInfoTextBox.FontFamily = Strings.CN();
+            patchMenuItem1 = this.Get<MenuItem>(Strings.SaveMenuItemName());
+            patchMenuItem2 = this.Get<MenuItem>(Strings.AdvancedMenuItemName());
+            cardInfoTextBox = this.Get<TextBox>(Strings.CardInfoTextBoxName());
+            statusTextBox = this.Get<TextBox>(Strings.StatusTextBoxName());
+            databaseTextBox = this.Get<TextBox>(Strings.DatabaseTextBoxName());
+            defaultImage = this.Get<Image>(Strings.DefaultImageName());
+            flaggedImage = this.Get<Image>(Strings.FlaggedImageName());
+            cardInfoTextBox.FontFamily = Strings.CardInfoFont();
             // version print
-            baseTitle = Title + Strings.bU() + Assembly.GetExecutingAssembly().GetName().Version.ToString() + Strings.Cn();
+            baseTitle = Title + Strings.VersionPrefix() + Assembly.GetExecutingAssembly().GetName().Version.ToString() + Strings.VersionSuffix();
             Title = baseTitle;
             // initial config
             InitializeSettings();
@@ -75,7 +75,7 @@ namespace SFROM_Tool.Views
         private void InitializeSettings()
         {
             // Check if directory exists, create otherwise
-            string directory = AppHelper.GetAppFilePath(Strings.v());
+            string directory = AppHelper.GetAppFilePath(Strings.SettingsFolder());
             if (!Directory.Exists(directory))
             {
                 Directory.CreateDirectory(directory);
@@ -90,22 +90,22 @@ namespace SFROM_Tool.Views
             patchMenuItem2.IsEnabled = true;
             // Card Data box configured
             string info = string.Empty;
-            info += Strings.CO() + CurrentRom.GetInfo().GetTitle();
-            info += Strings.Co() + RomImage.GetRegionName(CurrentRom.GetInfo());
-            info += Strings.CP() + CurrentRom.GetInfo().GetVersion();
-            info += Strings.Cp() + RomImage.GetMapModeName(CurrentRom.GetInfo());
-            info += Strings.CQ() + RomImage.GetChipsetName(CurrentRom.GetInfo());
+            info += Strings.CardTitle() + CurrentRom.GetInfo().GetTitle();
+            info += Strings.CardRegion() + RomImage.GetRegionName(CurrentRom.GetInfo());
+            info += Strings.CardVersion() + CurrentRom.GetInfo().GetVersion();
+            info += Strings.CardMapMode() + RomImage.GetMapModeName(CurrentRom.GetInfo());
+            info += Strings.CardChipset() + RomImage.GetChipsetName(CurrentRom.GetInfo());
             // Dividing the byte size by 131072 gives the size in megabits, so 1048576 bytes shows
             // as 8.
-            info += Strings.Cq() + CurrentRom.GetInfo().GetRomSize() / 131072u + Strings.CR();
+            info += Strings.CardRomSize() + CurrentRom.GetInfo().GetRomSize() / 131072u + Strings.CardRomSizeUnit();
             // A RAM size of zero shows the fixed placeholder text instead of "0". Otherwise the
             // size is shown in KiB, so 8192 bytes shows as 8.
-            info += Strings.Cr() + (CurrentRom.GetInfo().GetRamSize() != 0u ? (CurrentRom.GetInfo().GetRamSize() / 1024u).ToString() + Strings.Cs() : Strings.CS());
-            info += Strings.bl();
+            info += Strings.CardRamSize() + (CurrentRom.GetInfo().GetRamSize() != 0u ? (CurrentRom.GetInfo().GetRamSize() / 1024u).ToString() + Strings.CardRamSizeUnit() : Strings.Dash());
+            info += Strings.LineBreak();
             // Turns the hyphen-separated hex from BitConverter into a single lowercase string.
-            info += Strings.CT() + BitConverter.ToString(CurrentRom.GetInfo().GetCrc32()).Replace(Strings.CS(), Strings.aS()).ToLower();
-            info += Strings.Ct() + BitConverter.ToString(CurrentRom.GetInfo().GetMd5()).Replace(Strings.CS(), Strings.aS()).ToLower();
-            info += Strings.CU() + BitConverter.ToString(CurrentRom.GetInfo().GetSha1()).Replace(Strings.CS(), Strings.aS()).ToLower();
+            info += Strings.CardCrc32() + BitConverter.ToString(CurrentRom.GetInfo().GetCrc32()).Replace(Strings.Dash(), Strings.EmptyText()).ToLower();
+            info += Strings.CardMd5() + BitConverter.ToString(CurrentRom.GetInfo().GetMd5()).Replace(Strings.Dash(), Strings.EmptyText()).ToLower();
+            info += Strings.CardSha1() + BitConverter.ToString(CurrentRom.GetInfo().GetSha1()).Replace(Strings.Dash(), Strings.EmptyText()).ToLower();
             cardInfoTextBox.Text = info;
             // Clear list of patch options
             Patches.Clear();
@@ -128,8 +128,8 @@ namespace SFROM_Tool.Views
                 List<PatchGroup> groups = new List<PatchGroup>();
                 foreach (string patchName in CurrentRom.GetFiles())
                 {
-                    bool isOptional = patchName.ToLower().Equals(Strings.at()) || patchName.ToLower().Equals(Strings.aq()) || patchName.ToLower().Equals(Strings.aX());
-                    bool isSpecial = patchName.ToLower().Equals(Strings.aP());
+                    bool isOptional = patchName.ToLower().Equals(Strings.FastRomPatchKey()) || patchName.ToLower().Equals(Strings.SkipIntroPatchKey()) || patchName.ToLower().Equals(Strings.CheatsPatchKey());
+                    bool isSpecial = patchName.ToLower().Equals(Strings.HeaderPatchKey());
                     // Optional patches are enabled only when the source's maximum input for them
                     // is below 2. All other patches are always enabled.
                     bool isEnabled = isOptional ? CurrentRom.GetSource().GetMaxInputByName(patchName) < 2 ? true : false : true;   // enabled by default
@@ -150,9 +150,9 @@ namespace SFROM_Tool.Views
                     CheckBoxTreeItem.SetCheckState(group, isChecked);
                     // The group carrying this name is renamed to the default group name. Recording
                     // that here stops a second default group from being inserted later.
-                    if (group.Name == Strings.Cu())
+                    if (group.Name == Strings.IgnoredPatchKey())
                     {
-                        group.Name = Strings.ao();
+                        group.Name = Strings.BuiltInPatchGroup();
                         hasDefaultGroup = true;
                     }
                     // Required patch settings
@@ -161,9 +161,9 @@ namespace SFROM_Tool.Views
                     {
                         group.Required = required;
                     }
-                    else if ((patchName.ToLower() == Strings.aP()) && CurrentRom.GetFiles().Contains(Strings.aD()))
+                    else if ((patchName.ToLower() == Strings.HeaderPatchKey()) && CurrentRom.GetFiles().Contains(Strings.MainPatchKey()))
                     {
-                        group.Required = Strings.aD();
+                        group.Required = Strings.MainPatchKey();
                     }
                     else
                     {
@@ -178,7 +178,7 @@ namespace SFROM_Tool.Views
                 // here with no checked state set.
                 if (hasDefaultGroup == false)
                 {
-                    PatchGroup defaultGroup = new PatchGroup() { Name = Strings.ao(), IsEnabled = true, ToolTip = Strings.CV(), RequiredBy = new List<PatchGroup>() };
+                    PatchGroup defaultGroup = new PatchGroup() { Name = Strings.BuiltInPatchGroup(), IsEnabled = true, ToolTip = Strings.BuiltInPatchToolTip(), RequiredBy = new List<PatchGroup>() };
                     defaultGroup.IsEnabled = true;
                     groups.Insert(0, defaultGroup);
                 }
@@ -192,13 +192,13 @@ namespace SFROM_Tool.Views
             openFileDialog.AllowMultiple = false;
             openFileDialog.Filters.Add(new FileDialogFilter
             {
-                Name = Strings.cF(),
-                Extensions = { Strings.cf(), Strings.cG(), Strings.cg() }
+                Name = Strings.RomFilterName(),
+                Extensions = { Strings.SfcFilterExtension(), Strings.SmcFilterExtension(), Strings.ZipFilterExtension() }
             });
             openFileDialog.Filters.Add(new FileDialogFilter
             {
-                Name = Strings.cE(),
-                Extensions = { Strings.W() }
+                Name = Strings.AllFilesFilterName(),
+                Extensions = { Strings.AllFilesFilterExtension() }
             });
             string[] selectedFiles = await openFileDialog.ShowAsync(this);
             // Only the first selected file is used, since multiple selection is turned off. A
@@ -206,7 +206,7 @@ namespace SFROM_Tool.Views
             if (selectedFiles?.Length > 0 && selectedFiles[0].Length > 0)
             {
                 string romPath = selectedFiles[0];
-                AppHelper.Discard(Strings.cH() + romPath);
+                AppHelper.Discard(Strings.OpeningMessage() + romPath);
                 await LoadRomAsync(romPath);
             }
         }
@@ -217,8 +217,8 @@ namespace SFROM_Tool.Views
             openFileDialog.AllowMultiple = false;
             openFileDialog.Filters.Add(new FileDialogFilter
             {
-                Name = Strings.ch(),
-                Extensions = { Strings.cI() }
+                Name = Strings.SfromFilterName(),
+                Extensions = { Strings.SfromFilterExtension() }
             });
             string[] selectedFiles = await openFileDialog.ShowAsync(this);
             if (selectedFiles?.Length > 0 && selectedFiles[0].Length > 0)
@@ -230,11 +230,11 @@ namespace SFROM_Tool.Views
         private async Task SaveSfromAsync()
         {
             var saveFileDialog = new SaveFileDialog();
-            saveFileDialog.DefaultExtension = Strings.cI();
+            saveFileDialog.DefaultExtension = Strings.SfromFilterExtension();
             saveFileDialog.Filters.Add(new FileDialogFilter
             {
-                Name = Strings.ch(),
-                Extensions = { Strings.cI() }
+                Name = Strings.SfromFilterName(),
+                Extensions = { Strings.SfromFilterExtension() }
             });
             saveFileDialog.InitialFileName = CurrentRom.GetInfo().GetFileName();
             // With -a, the output named on the command line.
@@ -268,7 +268,7 @@ namespace SFROM_Tool.Views
             RomImage rom;
             // Paths containing this marker are treated as archives, and the matching entry is
             // extracted first. A null image means the load failed and nothing changes.
-            if (romPath.Contains(Strings.ci()))
+            if (romPath.Contains(Strings.ZipPathMarker()))
             {
                 rom = new RomImage(IpsPatcher.ExtractMatchingEntry(romPath));
             }
@@ -281,7 +281,7 @@ namespace SFROM_Tool.Views
                 return;
             }
             List<XmlNode> entries = PresetEntry.FindEntries(rom);
-            AppHelper.Discard(Strings.cJ() + entries.Count);
+            AppHelper.Discard(Strings.PresetsMatchedMessage() + entries.Count);
             XmlNode entry = null;
             // When several database entries match, the user must choose one. Cancelling leaves the
             // current image untouched. With zero matches the image loads with no entry.
@@ -290,16 +290,16 @@ namespace SFROM_Tool.Views
                 List<string> entryNames = new List<string>();
                 foreach (XmlNode node in entries)
                 {
-                    string line = Strings.cj() + node.Attributes[Strings.a()].InnerText + Strings.CW();
-                    Console.WriteLine(line + Strings.BC());
-                    entryNames.Add(node.Attributes[Strings.a()].InnerText);
+                    string line = Strings.PresetMessage() + node.Attributes[Strings.NameAttribute()].InnerText + Strings.QuoteEnd();
+                    Console.WriteLine(line + Strings.PickPresetMessage());
+                    entryNames.Add(node.Attributes[Strings.NameAttribute()].InnerText);
                 }
                 int selectedIndex = await DatabaseEntrySelectWindow.SelectAsync(Application.Current.MainWindow, entryNames);
                 if (selectedIndex < 0)
                 {
                     return;
                 }
-                AppHelper.Discard(Strings.cK() + selectedIndex);
+                AppHelper.Discard(Strings.PresetPickedMessage() + selectedIndex);
                 entry = entries[selectedIndex];
             }
             else if (entries.Count == 1)
@@ -310,11 +310,11 @@ namespace SFROM_Tool.Views
             {
                 entry = null;
             }
-            string message = Strings.ck() + Path.GetFileName(romPath) + Strings.CW();
+            string message = Strings.LoadedRomMessage() + Path.GetFileName(romPath) + Strings.QuoteEnd();
             Console.WriteLine(message);
             patchFile.Initialize(rom, entry);
-            Title = baseTitle + Strings.cL();
-            statusTextBox.Text = Strings.cl() + (patchFile.GetInfo().GetHasCopierHeader() ? Strings.cM() : Strings.aS());
+            Title = baseTitle + Strings.RomTitleSuffix();
+            statusTextBox.Text = Strings.RomLoadedStatus() + (patchFile.GetInfo().GetHasCopierHeader() ? Strings.CopierHeaderRemovedStatus() : Strings.EmptyText());
             // CurrentRom is assigned before UpdateRomInfo because UpdateRomInfo reads it
             // throughout.
             CurrentRom = patchFile;
@@ -346,9 +346,9 @@ namespace SFROM_Tool.Views
                     PatchSelectWindow selectWindow = new PatchSelectWindow();
                     foreach (XmlNode node in entries)
                     {
-                        string line = Strings.cj() + node.Attributes[Strings.a()].InnerText + Strings.CW();
-                        Console.WriteLine(line + Strings.BC());
-                        selectWindow.Entries.Add(node.Attributes[Strings.a()].InnerText);
+                        string line = Strings.PresetMessage() + node.Attributes[Strings.NameAttribute()].InnerText + Strings.QuoteEnd();
+                        Console.WriteLine(line + Strings.PickPresetMessage());
+                        selectWindow.Entries.Add(node.Attributes[Strings.NameAttribute()].InnerText);
                     }
                     await selectWindow.ShowDialogWithEntries(this);
                     int selectedIndex = selectWindow.SelectedIndex;
@@ -366,41 +366,41 @@ namespace SFROM_Tool.Views
                 {
                     entry = null;
                 }
-                string message = Strings.cm() + Path.GetFileName(sfromPath) + Strings.CW();
+                string message = Strings.LoadedSfromMessage() + Path.GetFileName(sfromPath) + Strings.QuoteEnd();
                 Console.WriteLine(message);
                 patchFile.Initialize(patchFile.GetInfo(), entry);
-                statusTextBox.Text = Strings.cN();
+                statusTextBox.Text = Strings.SfromSetUpAgainStatus();
             }
             else
             {
-                string message = Strings.cm() + Path.GetFileName(sfromPath) + Strings.CW();
+                string message = Strings.LoadedSfromMessage() + Path.GetFileName(sfromPath) + Strings.QuoteEnd();
                 Console.WriteLine(message);
                 // A negative stage means the container carries no stage. Stages 0, 2 and 3 have
                 // their own messages, and any other value is shown as a number.
                 if (patchFile.GetStage() >= 0)
                 {
-                    Title = baseTitle + Strings.cn() + patchFile.GetStage() + Strings.cO();
+                    Title = baseTitle + Strings.StageTitle() + patchFile.GetStage() + Strings.StageEnd();
                     if (patchFile.GetStage() == 0)
                     {
-                        statusTextBox.Text = Strings.co();
+                        statusTextBox.Text = Strings.Stage0Status();
                     }
                     else if (patchFile.GetStage() == 2)
                     {
-                        statusTextBox.Text = Strings.cP();
+                        statusTextBox.Text = Strings.Stage2Status();
                     }
                     else if (patchFile.GetStage() == 3)
                     {
-                        statusTextBox.Text = Strings.cp();
+                        statusTextBox.Text = Strings.Stage3Status();
                     }
                     else
                     {
-                        statusTextBox.Text = Strings.cQ() + patchFile.GetStage() + Strings.cO();
+                        statusTextBox.Text = Strings.StageStatus() + patchFile.GetStage() + Strings.StageEnd();
                     }
                 }
                 else
                 {
-                    Title = baseTitle + Strings.cq();
-                    statusTextBox.Text = Strings.cR();
+                    Title = baseTitle + Strings.InvalidSfromTitle();
+                    statusTextBox.Text = Strings.InvalidSfromStatus();
                 }
             }
             CurrentRom = patchFile;
@@ -417,7 +417,7 @@ namespace SFROM_Tool.Views
             // flag is always false here.
             CurrentRom.Save(outputPath, Patches.ToList(), generateUndoPatch, false);
             // Console Log
-            string message = Strings.Cv() + Path.GetFileName(outputPath) + Strings.CW();
+            string message = Strings.SavedMessage() + Path.GetFileName(outputPath) + Strings.QuoteEnd();
             Console.WriteLine(message);
         }
 
@@ -425,13 +425,13 @@ namespace SFROM_Tool.Views
         {
             // The cache file is deleted before the merge so the database is rebuilt from the
             // source files rather than from the cache.
-            string cachePath = AppHelper.GetAppFilePath(Strings.q());
+            string cachePath = AppHelper.GetAppFilePath(Strings.DatabaseCacheFile());
             if (File.Exists(cachePath))
             {
                 File.Delete(cachePath);
             }
             PresetEntry.MergeRomFiles();
-            databaseTextBox.Text = Strings.Cw();
+            databaseTextBox.Text = Strings.DatabaseReimportedStatus();
         }
 
         /// <summary>
@@ -441,7 +441,7 @@ namespace SFROM_Tool.Views
         /// </summary>
         internal static void ShowStartupTip()
         {
-            string counterPath = AppHelper.GetAppFilePath(Strings.CX());
+            string counterPath = AppHelper.GetAppFilePath(Strings.TipCounterFile());
             FileStream counterFile;
             int shownCount = 0;
             if (!File.Exists(counterPath))
@@ -457,7 +457,7 @@ namespace SFROM_Tool.Views
             }
             if (shownCount < 5)
             {
-                MessageDialog.ShowAsync(Application.Current.MainWindow, Strings.Cx(), Strings.CY(), MessageDialog.ButtonSet.Ok, 515, 180);
+                MessageDialog.ShowAsync(Application.Current.MainWindow, Strings.StartupTipText(), Strings.TipTitle(), MessageDialog.ButtonSet.Ok, 515, 180);
                 shownCount++;
                 counterFile.Seek(0L, SeekOrigin.Begin);
                 counterFile.WriteByte((byte)shownCount);
@@ -471,7 +471,7 @@ namespace SFROM_Tool.Views
         /// </summary>
         internal static void ShowStartupBanner()
         {
-            string counterPath = AppHelper.GetAppFilePath(Strings.Cy());
+            string counterPath = AppHelper.GetAppFilePath(Strings.BannerCounterFile());
             FileStream counterFile;
             int shownCount = 0;
             if (!File.Exists(counterPath))
@@ -485,7 +485,7 @@ namespace SFROM_Tool.Views
             }
             if (shownCount < 5)
             {
-                MessageDialog.ShowAsync(Application.Current.MainWindow, Strings.CZ(), Strings.CY(), MessageDialog.ButtonSet.Ok, 415, 325);
+                MessageDialog.ShowAsync(Application.Current.MainWindow, Strings.StartupBannerText(), Strings.TipTitle(), MessageDialog.ButtonSet.Ok, 415, 325);
                 shownCount++;
                 counterFile.Seek(0L, SeekOrigin.Begin);
                 counterFile.WriteByte((byte)shownCount);
@@ -540,7 +540,7 @@ namespace SFROM_Tool.Views
 
         public void MenuItem_Click_About()
         {
-            MessageDialog.ShowAsync(Application.Current.MainWindow, Strings.Cz() + Assembly.GetExecutingAssembly().GetName().Version.ToString() + Strings.cA(), Strings.ca(), MessageDialog.ButtonSet.Ok, -1, -1);
+            MessageDialog.ShowAsync(Application.Current.MainWindow, Strings.AboutText() + Assembly.GetExecutingAssembly().GetName().Version.ToString() + Strings.AboutTextEnd(), Strings.AboutTitle(), MessageDialog.ButtonSet.Ok, -1, -1);
         }
 
         internal async Task PickSrmFileAsync()
@@ -549,8 +549,8 @@ namespace SFROM_Tool.Views
             openFileDialog.AllowMultiple = false;
             openFileDialog.Filters.Add(new FileDialogFilter
             {
-                Name = Strings.cr(),
-                Extensions = { Strings.cS() }
+                Name = Strings.SrmFilterName(),
+                Extensions = { Strings.SrmFilterExtension() }
             });
             string[] selectedFiles = await openFileDialog.ShowAsync(this);
             if (selectedFiles?.Length > 0 && selectedFiles[0].Length > 0)
@@ -565,18 +565,18 @@ namespace SFROM_Tool.Views
                 inputFile.Read(saveData, 0, (int)saveData.Length);
                 // The output name is fixed rather than derived from the input, so each conversion
                 // overwrites the previous result in that directory.
-                FileStream outputFile = File.Create(Path.Combine(Path.GetDirectoryName(selectedFiles[0]), Strings.cs()));
+                FileStream outputFile = File.Create(Path.Combine(Path.GetDirectoryName(selectedFiles[0]), Strings.SramFileName()));
                 outputFile.Write(saveData, 0, (int)saveData.Length);
                 // The checksum is computed over the raw input before it is appended, so the
                 // trailer never covers itself.
                 byte[] checksum = ComputeChecksum(saveData, formatSelect.FormatId);
                 outputFile.Write(checksum, 0, checksum.Length);
                 outputFile.Close();
-                FileStream checksumFile = File.Create(Path.Combine(Path.GetDirectoryName(selectedFiles[0]), Strings.cT()));
+                FileStream checksumFile = File.Create(Path.Combine(Path.GetDirectoryName(selectedFiles[0]), Strings.SramHashFileName()));
                 checksumFile.Write(checksum, 0, checksum.Length);
                 checksumFile.Close();
                 inputFile.Close();
-                MessageDialog.ShowAsync(Application.Current.MainWindow, Strings.ct(), Strings.cU(), MessageDialog.ButtonSet.Ok, -1, -1);
+                MessageDialog.ShowAsync(Application.Current.MainWindow, Strings.SramWrittenText(), Strings.DoneTitle(), MessageDialog.ButtonSet.Ok, -1, -1);
             }
         }
 
@@ -586,8 +586,8 @@ namespace SFROM_Tool.Views
             openFileDialog.AllowMultiple = false;
             openFileDialog.Filters.Add(new FileDialogFilter
             {
-                Name = Strings.cu(),
-                Extensions = { Strings.cV() }
+                Name = Strings.SramFilterName(),
+                Extensions = { Strings.SramFilterExtension() }
             });
             string[] selectedFiles = await openFileDialog.ShowAsync(this);
             if (selectedFiles?.Length > 0 && selectedFiles[0].Length > 0)
@@ -601,10 +601,10 @@ namespace SFROM_Tool.Views
                 byte[] trailer = new byte[20];
                 inputFile.Read(trailer, 0, 20);
                 inputFile.Close();
-                FileStream outputFile = File.Create(Path.Combine(Path.GetDirectoryName(selectedFiles[0]), Path.GetFileNameWithoutExtension(selectedFiles[0]) + Strings.cv()));
+                FileStream outputFile = File.Create(Path.Combine(Path.GetDirectoryName(selectedFiles[0]), Path.GetFileNameWithoutExtension(selectedFiles[0]) + Strings.SrmExtension()));
                 outputFile.Write(saveData, 0, (int)saveData.Length);
                 outputFile.Close();
-                MessageDialog.ShowAsync(Application.Current.MainWindow, Strings.cW(), Strings.cU(), MessageDialog.ButtonSet.Ok, -1, -1);
+                MessageDialog.ShowAsync(Application.Current.MainWindow, Strings.SrmWrittenText(), Strings.DoneTitle(), MessageDialog.ButtonSet.Ok, -1, -1);
             }
         }
 
