@@ -170,17 +170,17 @@ namespace Core
             headerTypeCode = (GetInfo().GetRegion() == Country.Japan || GetInfo().GetRegion() == Country.NorthAmerica) ? 60u : 50u;
 
             if (GetSource().HasCurrentNode()) {
-                if (GetSource().GetRomHeaderText() == string.Empty) romTitle = BuildDisplayName();
-                else romTitle = GetSource().GetRomHeaderText();
+                if (GetSource().GetTitle() == string.Empty) romTitle = BuildDisplayName();
+                else romTitle = GetSource().GetTitle();
                 // The preset stores these values as hex text with a two-character prefix. That
                 // prefix is stripped before parsing, and text that is not hex makes Parse throw.
-                checksumValue = uint.Parse(GetSource().GetRomHeaderAlt().Remove(0, 2), NumberStyles.HexNumber);
-                patchVersion = GetSource().GetHexUnknown3();
-                outputCapacity = GetSource().GetHexPresetId();
-                outputSpeed = GetSource().GetHexMaxInput();
-                optionsFlags = uint.Parse(GetSource().GetRomNameText().Remove(0, 2), NumberStyles.HexNumber);
-                stepCount = uint.Parse(GetSource().GetRomTitle().Remove(0, 2), NumberStyles.HexNumber);
-                stepLimit = uint.Parse(GetSource().GetRomTitleAlt().Remove(0, 2), NumberStyles.HexNumber);
+                checksumValue = uint.Parse(GetSource().GetChecksum().Remove(0, 2), NumberStyles.HexNumber);
+                patchVersion = GetSource().GetVersion();
+                outputCapacity = GetSource().GetCapacity();
+                outputSpeed = GetSource().GetSpeed();
+                optionsFlags = uint.Parse(GetSource().GetOptions().Remove(0, 2), NumberStyles.HexNumber);
+                stepCount = uint.Parse(GetSource().GetStepCount().Remove(0, 2), NumberStyles.HexNumber);
+                stepLimit = uint.Parse(GetSource().GetStepLimit().Remove(0, 2), NumberStyles.HexNumber);
                 // The flag comes from the grandparent element's name. It later stops BuildMetadata
                 // from recomputing the speed byte.
                 if (node.ParentNode.ParentNode.Name == Strings.FlaggedNodeName()) SetFlagged(true);
@@ -363,7 +363,7 @@ namespace Core
 
                 if (useHeader && hasHeaderPatch) {
                     foreach (string archive in archivePaths) {
-                        string entryName = GetSource().GetProductIdByName(Strings.HeaderPatchKey());
+                        string entryName = GetSource().GetPatchEntry(Strings.HeaderPatchKey());
                         string prefix = (entryName != string.Empty) ? entryName : baseName;
                         SetHeaderBytes(IpsPatcher.ExtractArchiveEntry(archive, prefix + Strings.HeaderDataSuffix()));
                         SetBodyBytes(IpsPatcher.ExtractArchiveEntry(archive, prefix + Strings.BodyDataSuffix()));
@@ -372,7 +372,7 @@ namespace Core
                 }
                 if (useTrailer && hasTrailerPatch) {
                     foreach(string archive in archivePaths) {
-                        string entryName = GetSource().GetProductIdByName(Strings.TrailerPatchKey());
+                        string entryName = GetSource().GetPatchEntry(Strings.TrailerPatchKey());
                         string prefix = entryName != string.Empty ? entryName : baseName;
                         SetTrailerBytes(IpsPatcher.ExtractArchiveEntry(archive, prefix + Strings.TrailerDataSuffix()));
                         if (GetTrailerBytes() != null) if (GetTrailerBytes().Length != 0) break;
@@ -543,9 +543,9 @@ namespace Core
 
             foreach (string archive in archivePaths) {
                 string baseName = BuildBaseName();
-                string mainName = GetSource().GetProductIdByName(Strings.MainPatchGroup());
-                string trailerName = GetSource().GetProductIdByName(Strings.TrailerPatchGroup());
-                string headerName = GetSource().GetProductIdByName(Strings.HeaderPatchGroup());
+                string mainName = GetSource().GetPatchEntry(Strings.MainPatchGroup());
+                string trailerName = GetSource().GetPatchEntry(Strings.TrailerPatchGroup());
+                string headerName = GetSource().GetPatchEntry(Strings.HeaderPatchGroup());
 
                 string prefix = (mainName != string.Empty) ? mainName : baseName;
                 if (useMain && GetFiles().Contains(Strings.MainPatchKey(), StringComparer.OrdinalIgnoreCase)) {
@@ -589,7 +589,7 @@ namespace Core
                         if (group != null && GetFiles().Contains(targetName, StringComparer.OrdinalIgnoreCase)) {
                             if (group.IsChecked) {
                                 Console.WriteLine(Strings.NamedPatchMessage() + targetName + ((group.ToolTip != null) ? Strings.ToolTipOpen() + group.ToolTip + Strings.ToolTipClose() : Strings.NoToolTip()));
-                                rom = IpsPatcher.ApplyIpsPatch(IpsPatcher.ExtractArchiveEntry(archive, GetSource().GetProductIdByName(targetName) + Strings.PatchSuffix()), rom);
+                                rom = IpsPatcher.ApplyIpsPatch(IpsPatcher.ExtractArchiveEntry(archive, GetSource().GetPatchEntry(targetName) + Strings.PatchSuffix()), rom);
                             }
                         }
                     }
@@ -645,13 +645,13 @@ namespace Core
             SetSource(new PresetEntry(node));
 
             if (GetSource().HasCurrentNode()) {
-                List<string> presetIds = GetSource().GetPresetIds();
+                List<string> presetIds = GetSource().GetPatchIds();
 
                 Console.WriteLine(Strings.PresetFoundMessage() + GetSource().GetName() + Strings.MessageEnd());
                 if (!(presetIds.Count > 0)) Console.WriteLine(Strings.NoPatchesMessage());
                 else {
                     string baseName = BuildBaseName();
-                    foreach (string fileName in GetSource().GetRomFileNames()) {
+                    foreach (string fileName in GetSource().GetArchiveNames()) {
                         archivePaths.Add(AppHelper.GetAppFilePath(Path.Combine(Strings.PatchFolder(), fileName)));
                         Console.WriteLine(Strings.ArchiveMessage() + Path.GetFileName(archivePaths[archivePaths.Count - 1]) + Strings.ArchiveMessageEnd());
                     }
@@ -662,14 +662,14 @@ namespace Core
                                 if (GetFiles().Contains(presetId)) continue;
 
                                 if (presetId.ToLower().Equals(Strings.MainPatchKey())) {
-                                    string entryName = GetSource().GetProductIdByName(presetId);
+                                    string entryName = GetSource().GetPatchEntry(presetId);
                                     string prefix = (entryName != string.Empty) ? entryName : baseName;
 
                                     if(!entries.Contains(prefix + Strings.PatchSuffix()))
-                                        if(GetSource().GetProductIdByName(presetId) == string.Empty) continue;
+                                        if(GetSource().GetPatchEntry(presetId) == string.Empty) continue;
                                 }
                                 else if (presetId.ToLower().Equals(Strings.HeaderPatchKey())) {
-                                    string entryName = GetSource().GetProductIdByName(presetId);
+                                    string entryName = GetSource().GetPatchEntry(presetId);
                                     string prefix = (entryName != string.Empty) ? entryName : baseName;
 
                                     // Header data is available only if both the header and body
@@ -677,20 +677,20 @@ namespace Core
                                     hasHeaderPatch = (entries.Contains(prefix + Strings.HeaderDataSuffix()) && entries.Contains(prefix + Strings.BodyDataSuffix()));
 
                                     if(!entries.Contains(baseName + Strings.HeaderPatchSuffix()))
-                                        if(GetSource().GetProductIdByName(presetId) == string.Empty) continue;
+                                        if(GetSource().GetPatchEntry(presetId) == string.Empty) continue;
                                 }
                                 else if (presetId.ToLower().Equals(Strings.TrailerPatchKey())) {
-                                    string entryName = GetSource().GetProductIdByName(presetId);
+                                    string entryName = GetSource().GetPatchEntry(presetId);
                                     string prefix = (entryName != string.Empty) ? entryName : baseName;
 
                                     hasTrailerPatch = entries.Contains(prefix + Strings.TrailerDataSuffix());
 
                                     if (!entries.Contains(baseName + Strings.TrailerPatchSuffix()))
-                                        if (GetSource().GetProductIdByName(presetId) == string.Empty) continue;
+                                        if (GetSource().GetPatchEntry(presetId) == string.Empty) continue;
                                 }
                                 else if (presetId.ToLower().Equals(Strings.IgnoredPatchKey())) { } 
                                 else {
-                                    if (GetSource().GetProductIdByName(presetId) == string.Empty) continue;
+                                    if (GetSource().GetPatchEntry(presetId) == string.Empty) continue;
                                 }
 
                                 GetFiles().Add(presetId);

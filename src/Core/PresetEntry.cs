@@ -40,7 +40,7 @@ namespace Core
         /// Builds the cache from every database file when the cache is missing; an existing
         /// cache is kept. Each file's sections are copied under the cache's root.
         /// </summary>
-        internal static void MergeRomFiles()
+        internal static void MergeDatabaseFiles()
         {
             string cachePath = AppHelper.GetAppFilePath(Strings.DatabaseCacheFile());
             if (File.Exists(cachePath)) return;
@@ -78,22 +78,22 @@ namespace Core
         internal RomMapMode GetMapMode() => Enum.TryParse(Attribute(node, "region", null), true, out RomMapMode mode) ? mode : RomMapMode.None;
 
         // Header values, as PatchFile.Initialize reads them
-        internal string GetRomHeaderText() => Attribute(node, "title", string.Empty);
-        internal string GetRomHeaderAlt() => Attribute(node, "checksum", "0x0");
-        internal string GetRomNameText() => Attribute(node, "options", "0x0");
-        internal string GetRomTitle() => Attribute(node, "steps", "0x1");
-        internal string GetRomTitleAlt() => Attribute(node, "limit", "0x1");
-        internal uint GetHexUnknown3() => Hex(Attribute(node, "version", "0x2"));
-        internal uint GetHexPresetId() => Hex(Attribute(node, "capacity", "0x64"));
-        internal uint GetHexMaxInput() => Hex(Attribute(node, "speed", "0x14"));
+        internal string GetTitle() => Attribute(node, "title", string.Empty);
+        internal string GetChecksum() => Attribute(node, "checksum", "0x0");
+        internal string GetOptions() => Attribute(node, "options", "0x0");
+        internal string GetStepCount() => Attribute(node, "steps", "0x1");
+        internal string GetStepLimit() => Attribute(node, "limit", "0x1");
+        internal uint GetVersion() => Hex(Attribute(node, "version", "0x2"));
+        internal uint GetCapacity() => Hex(Attribute(node, "capacity", "0x64"));
+        internal uint GetSpeed() => Hex(Attribute(node, "speed", "0x14"));
 
         // Patches: their ids, their archives, and each one's entry prefix, requirement, level and tooltip
-        internal List<string> GetPresetIds() => Children(PatchName).Select(patch => Attribute(patch, "id", string.Empty)).ToList();
-        internal List<string> GetRomFileNames() => Children(ArchiveName).Select(archive => Attribute(archive, Strings.NameAttribute(), string.Empty)).ToList();
-        internal string GetProductIdByName(string id) => Attribute(GetPatch(id), "entry", string.Empty);
-        internal string GetPresetIdByName(string id) => Attribute(GetPatch(id), "requires", string.Empty);
-        internal int GetMaxInputByName(string id) => int.Parse(Attribute(GetPatch(id), "level", "0"), CultureInfo.InvariantCulture);
-        internal string GetRomMapByName(string id) => Attribute(GetPatch(id), "tip", string.Empty);
+        internal List<string> GetPatchIds() => Children(PatchName).Select(patch => Attribute(patch, "id", string.Empty)).ToList();
+        internal List<string> GetArchiveNames() => Children(ArchiveName).Select(archive => Attribute(archive, Strings.NameAttribute(), string.Empty)).ToList();
+        internal string GetPatchEntry(string id) => Attribute(GetPatch(id), "entry", string.Empty);
+        internal string GetPatchRequirement(string id) => Attribute(GetPatch(id), "requires", string.Empty);
+        internal int GetPatchLevel(string id) => int.Parse(Attribute(GetPatch(id), "level", "0"), CultureInfo.InvariantCulture);
+        internal string GetPatchTip(string id) => Attribute(GetPatch(id), "tip", string.Empty);
 
         IEnumerable<XmlNode> Children(string name) =>
             node == null ? Enumerable.Empty<XmlNode>() : node.ChildNodes.Cast<XmlNode>().Where(child => child.Name == name);

@@ -73,7 +73,7 @@ namespace SFROM_Tool.Tests
             Directory.CreateDirectory(folder);
             File.WriteAllText(Path.Combine(folder, "tests.xml"), "<database>" + sections + "</database>");
             File.Delete(AppHelper.GetAppFilePath(Constants.Strings.DatabaseCacheFile()));
-            PresetEntry.MergeRomFiles();
+            PresetEntry.MergeDatabaseFiles();
         }
 
         internal static string Preset(byte[] rom, string name = "Test Game (USA)", string extra = "") =>

@@ -80,7 +80,7 @@ namespace SFROM_Tool.Views
             {
                 Directory.CreateDirectory(directory);
             }
-            PresetEntry.MergeRomFiles();
+            PresetEntry.MergeDatabaseFiles();
         }
 
         private void UpdateRomInfo()
@@ -132,12 +132,12 @@ namespace SFROM_Tool.Views
                     bool isSpecial = patchName.ToLower().Equals(Strings.HeaderPatchKey());
                     // Optional patches are enabled only when the source's maximum input for them
                     // is below 2. All other patches are always enabled.
-                    bool isEnabled = isOptional ? CurrentRom.GetSource().GetMaxInputByName(patchName) < 2 ? true : false : true;   // enabled by default
+                    bool isEnabled = isOptional ? CurrentRom.GetSource().GetPatchLevel(patchName) < 2 ? true : false : true;   // enabled by default
                     // A patch starts checked only when its maximum input is greater than zero,
                     // unless it is forced on just below.
-                    bool isChecked = CurrentRom.GetSource().GetMaxInputByName(patchName) > 0 ? true : false;    // only checked if higher than 0
+                    bool isChecked = CurrentRom.GetSource().GetPatchLevel(patchName) > 0 ? true : false;    // only checked if higher than 0
                     if (isSpecial && usePCMAudio) { isChecked = true; }
-                    string tooltip = CurrentRom.GetSource().GetRomMapByName(patchName);
+                    string tooltip = CurrentRom.GetSource().GetPatchTip(patchName);
                     PatchGroup group = new PatchGroup()
                     {
                         Name = patchName,
@@ -156,7 +156,7 @@ namespace SFROM_Tool.Views
                         hasDefaultGroup = true;
                     }
                     // Required patch settings
-                    string required = CurrentRom.GetSource().GetPresetIdByName(patchName);
+                    string required = CurrentRom.GetSource().GetPatchRequirement(patchName);
                     if (required != string.Empty)
                     {
                         group.Required = required;
@@ -430,7 +430,7 @@ namespace SFROM_Tool.Views
             {
                 File.Delete(cachePath);
             }
-            PresetEntry.MergeRomFiles();
+            PresetEntry.MergeDatabaseFiles();
             databaseTextBox.Text = Strings.DatabaseReimportedStatus();
         }
 
