@@ -16,15 +16,12 @@ namespace Core
 		/// </summary>
 		public static void Log(string message)
 		{
-			Console.WriteLine(message + "");
+			Console.WriteLine(message);
 		}
 
 		public static string GetAppFilePath(string fileName)
 		{
-			// The empty segments add no separators, so the result is the assembly's directory
-			// joined with fileName.
-			string path = Path.Combine(new string[] { Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "", "", "", fileName });
-			return path;
+			return Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), fileName);
 		}
 	}
 }

@@ -33,8 +33,7 @@ namespace Core
         private const uint lo_mask = 0x7fc0;
         private const uint hi_mask = 0xffc0;
         /// <summary>
-        /// Header base offsets for each mapping; GetInternalHeaderInformation repeats these values
-        /// as literals.
+        /// Header base offsets for each mapping.
         /// </summary>
         private const uint ex_mask = 0x40ffc0;
 
@@ -219,12 +218,11 @@ namespace Core
             {
                 //Generates a byte array the same size as the input stream
                 AppHelper.Discard(Constants.Strings.ProgressReading());
-                int iteminarray = 0;
                 SetData(new byte[stream.Length]);
 
                 // The return value is not checked, so a short read leaves zero bytes at the end of
                 // the array.
-                iteminarray = stream.Read(GetData(), 0, GetData().Length);
+                stream.Read(GetData(), 0, GetData().Length);
 
                 AppHelper.Discard(Constants.Strings.MessageBytesRead() + GetData().Length + Constants.Strings.MessageInArray());
 
@@ -284,11 +282,11 @@ namespace Core
             //Used for the new internal header information.
 
             if (mapping == RomMapping.LoRom)
-                pointer += 0x7fc0;
+                pointer += lo_mask;
             else if (mapping == RomMapping.HiRom)
-                pointer += 0xffc0;
+                pointer += hi_mask;
             else if (mapping == RomMapping.ExHiRom)
-                pointer += 0x40FFC0;
+                pointer += ex_mask;
 
 
 
@@ -334,9 +332,9 @@ namespace Core
                 AppHelper.Discard(Constants.Strings.MessageHeader());
 
                 //Wipe off the copier header.
-                byte[] MakeItemsLookNice = new byte[GetData().Length - 512];
-                System.Array.Copy(GetData(), 512, MakeItemsLookNice, 0, GetData().Length - 512);
-                SetData(MakeItemsLookNice);
+                byte[] headerless = new byte[GetData().Length - 512];
+                System.Array.Copy(GetData(), 512, headerless, 0, GetData().Length - 512);
+                SetData(headerless);
             }
 
             // Checksums are taken after the strip, so the same ROM gives the same hashes with or
@@ -355,7 +353,7 @@ namespace Core
         public static void WriteHeader(byte[] rom, byte romDeveloperID, string romInternalName, byte romType, byte romVersion)
         {
             //Offset
-            uint offset = (uint)((romDeveloperID == 20) ? 32704 : 65472);
+            uint offset = (romDeveloperID == 20) ? lo_mask : hi_mask;
 
             //Replace Rom Info with user defined settings
             System.Array.Copy(Encoding.Default.GetBytes(romInternalName.PadRight(21)), 0, rom, offset, 21);
@@ -656,7 +654,7 @@ namespace Core
         private RomMapping DetectMapping()
         {
             byte[] cartridgeTitle = new byte[21];
-            uint pointer = (uint)(GetHasCopierHeader() ? 0x200 : 0) + 0x7fc0;
+            uint pointer = (uint)(GetHasCopierHeader() ? 0x200 : 0) + lo_mask;
 
             //Reads the LoROM header location first.
             System.Array.Copy(GetData(), pointer, cartridgeTitle, 0, 21);
@@ -680,9 +678,9 @@ namespace Core
             }
 
             //Large images may hold the header at the ExHiROM location.
-            if (GetData().Length > 0x40FFC0)
+            if (GetData().Length > ex_mask)
             {
-                pointer = (uint)(GetHasCopierHeader() ? 0x200 : 0) + 0x40FFC0;
+                pointer = (uint)(GetHasCopierHeader() ? 0x200 : 0) + ex_mask;
                 System.Array.Copy(GetData(), pointer, cartridgeTitle, 0, 21);
                 SetTitle(Encoding.Default.GetString(cartridgeTitle));
                 pointer += 21;
