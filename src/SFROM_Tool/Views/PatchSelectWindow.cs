@@ -132,11 +132,11 @@ namespace SFROM_Tool.Views
         /// </summary>
         internal void OnItemSelected(string listIndex)
         {
-            int UIntList = Int32.Parse(listIndex);
-            var outputPath = Strings.Text262() + Model.List.Items[UIntList].Name + Strings.Text252();
+            int index = Int32.Parse(listIndex);
+            var outputPath = Strings.Text262() + Model.List.Items[index].Name + Strings.Text252();
             Console.WriteLine(outputPath + Strings.Text108()); 
             // Set before Close so the Closed handler in ShowPatchDialog reports this index.
-            this.SelectedIndex = UIntList;
+            this.SelectedIndex = index;
 
             this.Close();
 
