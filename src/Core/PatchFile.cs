@@ -225,11 +225,11 @@ namespace Core
                 // then 3 for capacity, 4 for speed and 5 for the extra blocks. It is forced to -1
                 // at the end if the alignment checks fail.
                 SetStage(0);
-                formatVersion = ReadUInt32(0);
-                bodyLength = ReadUInt32(4);
-                headerLength = ReadUInt32(8);
+                formatVersion = ReadUInt32(FormatVersionOffset);
+                bodyLength = ReadUInt32(BodyLengthOffset);
+                headerLength = ReadUInt32(HeaderLengthOffset);
                 sourceLength = ReadUInt32(SourceLengthOffset);
-                targetOffset = ReadUInt32(16);
+                targetOffset = ReadUInt32(TargetPositionOffset);
                 dataStart = ReadUInt32(DataStartOffset);
                 metadataStart = ReadUInt32(MetadataStartOffset);
                 trailerMarker = ReadUInt32(TrailerMarkerOffset);
@@ -243,9 +243,9 @@ namespace Core
                 mapLength = ReadUInt32(MapLengthOffset);
 
                 headerTypeCode = ReadByte(dataStart);
-                bodyLengthField = ReadUInt32(dataStart + 1);
-                headerBodyLength = ReadUInt32(dataStart + 5);
-                trailerLength = ReadUInt32(dataStart + 9);
+                bodyLengthField = ReadUInt32(dataStart + MetaBodyLength);
+                headerBodyLength = ReadUInt32(dataStart + MetaHeaderBodyLength);
+                trailerLength = ReadUInt32(dataStart + MetaTrailerLength);
                 checksumValue = ReadUInt16(dataStart + MetaChecksum);
                 patchVersion = ReadByte(dataStart + MetaPatchVersion);
 
@@ -253,8 +253,8 @@ namespace Core
                 // metadataEnd = 1027, capacity (1016), speed (1017) and options (1018) are all
                 // present, and the extra blocks are read because 1027 equals dataStart + 27.
                 uint metadataEnd = trailerMarker == 0 ? trailerStart : trailerMarker;
-                if (metadataEnd > dataStart + 16) {
-                    uint capacity = ReadByte(dataStart + 16);
+                if (metadataEnd > dataStart + MetaOutputCapacity) {
+                    uint capacity = ReadByte(dataStart + MetaOutputCapacity);
                     // A zero byte counts as absent, so the default capacity set in the field
                     // initializer is kept.
                     if (capacity != 0) {
@@ -420,12 +420,12 @@ namespace Core
         /// trailer.
         /// </summary>
         byte[] BuildHeader( bool includeHeader, byte[] rom ) {
-            byte[] header = new byte[48];
+            byte[] header = new byte[HeaderSize];
 
             // Example: a 1,048,576-byte image gives 48 + 1,048,576 = 1,048,624. Adding the 35
             // metadata bytes gives 1,048,659, and GetPadding then rounds this up. The result
             // becomes metadataStart, which is where the trailer header is later written.
-            uint size = (uint)(48 + rom.Length);
+            uint size = (uint)(HeaderSize + rom.Length);
             if (includeHeader || hasEmbeddedHeader) size = size + (uint)(GetHeaderBytes().Length + GetBodyBytes().Length);
             size += MetadataSize;
             size += Checksums.GetPadding(size);
@@ -434,11 +434,11 @@ namespace Core
             // The trailer adds its 16-byte header, its data and padding for the data length. Once
             // this is added, bodyLength covers the whole file.
             if (GetTrailerBytes().Length != 0) {
-                size += (uint)(16 + GetTrailerBytes().Length) + Checksums.GetPadding((uint)GetTrailerBytes().Length);
+                size += (uint)(TrailerHeaderSize + GetTrailerBytes().Length) + Checksums.GetPadding((uint)GetTrailerBytes().Length);
             }
             bodyLength = size;
 
-            sourceLength = (uint)(48 + rom.Length);
+            sourceLength = (uint)(HeaderSize + rom.Length);
             // With no header block, targetOffset and dataStart both collapse onto sourceLength, so
             // the metadata follows the image directly.
             targetOffset = ((!includeHeader && !hasEmbeddedHeader) ? sourceLength : (sourceLength + (uint)GetHeaderBytes().Length));
@@ -447,20 +447,20 @@ namespace Core
             // compares against this same value to detect stage 5.
             trailerStart = dataStart + MetaStepCount;
 
-            BitConverter.GetBytes(formatVersion).CopyTo(header, 0);
-            BitConverter.GetBytes(bodyLength).CopyTo(header, 4);
-            BitConverter.GetBytes(headerLength).CopyTo(header, 8);
-            BitConverter.GetBytes(sourceLength).CopyTo(header, 12);
-            BitConverter.GetBytes(targetOffset).CopyTo(header, 16);
-            BitConverter.GetBytes(dataStart).CopyTo(header, 20);
-            BitConverter.GetBytes(metadataStart).CopyTo(header, 24);
+            BitConverter.GetBytes(formatVersion).CopyTo(header, FormatVersionOffset);
+            BitConverter.GetBytes(bodyLength).CopyTo(header, BodyLengthOffset);
+            BitConverter.GetBytes(headerLength).CopyTo(header, HeaderLengthOffset);
+            BitConverter.GetBytes(sourceLength).CopyTo(header, SourceLengthOffset);
+            BitConverter.GetBytes(targetOffset).CopyTo(header, TargetPositionOffset);
+            BitConverter.GetBytes(dataStart).CopyTo(header, DataStartOffset);
+            BitConverter.GetBytes(metadataStart).CopyTo(header, MetadataStartOffset);
             // Offset 28, the trailer marker, is deliberately left zero; see Parse. Map length at
             // offset 44 is also not written.
-            BitConverter.GetBytes(trailerStart).CopyTo(header, 32);
+            BitConverter.GetBytes(trailerStart).CopyTo(header, TrailerStartOffset);
             byte[] title = Encoding.ASCII.GetBytes(romTitle);
             // The ASCII title goes in at offset 36, cut to its 8 bytes so that it stays out of the
             // map length slot at 44.
-            Array.Copy(title, 0, header, 36, Math.Min(title.Length, 8));
+            Array.Copy(title, 0, header, RomTitleOffset, Math.Min(title.Length, 8));
 
             return header;
         }
@@ -481,34 +481,34 @@ namespace Core
             // 20 when it is 0, and 21 otherwise.
             if (!GetFlagged()) outputSpeed = (uint)(GetInfo().mapping == 0 ? 20 : 21);
 
-            byte[] metadata = new byte[35];
+            byte[] metadata = new byte[MetadataSize];
 
-            BitConverter.GetBytes(headerTypeCode).CopyTo(metadata, 0);
-            BitConverter.GetBytes(bodyLengthField).CopyTo(metadata, 1);
-            BitConverter.GetBytes(headerBodyLength).CopyTo(metadata, 5);
-            BitConverter.GetBytes(trailerLength).CopyTo(metadata, 9);
+            BitConverter.GetBytes(headerTypeCode).CopyTo(metadata, MetaHeaderType);
+            BitConverter.GetBytes(bodyLengthField).CopyTo(metadata, MetaBodyLength);
+            BitConverter.GetBytes(headerBodyLength).CopyTo(metadata, MetaHeaderBodyLength);
+            BitConverter.GetBytes(trailerLength).CopyTo(metadata, MetaTrailerLength);
             
             // The 4-byte checksum write spills into 15 and 16; the patch version and capacity
             // writes then replace those bytes.
-            BitConverter.GetBytes(checksumValue).CopyTo(metadata, 13);
-            BitConverter.GetBytes(patchVersion).CopyTo(metadata, 15);
-            BitConverter.GetBytes(outputCapacity).CopyTo(metadata, 16);
-            BitConverter.GetBytes(outputSpeed).CopyTo(metadata, 17);
+            BitConverter.GetBytes(checksumValue).CopyTo(metadata, MetaChecksum);
+            BitConverter.GetBytes(patchVersion).CopyTo(metadata, MetaPatchVersion);
+            BitConverter.GetBytes(outputCapacity).CopyTo(metadata, MetaOutputCapacity);
+            BitConverter.GetBytes(outputSpeed).CopyTo(metadata, MetaOutputSpeed);
             // The options write fills bytes 18 to 21. The two extra blocks are never written, so
             // bytes 19 to 26 hold only that spill and zeros.
-            BitConverter.GetBytes(optionsFlags).CopyTo(metadata, 18);
+            BitConverter.GetBytes(optionsFlags).CopyTo(metadata, MetaOptions);
             // The step limit at 31 ends exactly at byte 34, the last byte of the 35-byte block.
-            BitConverter.GetBytes(stepCount).CopyTo(metadata, 27);
-            BitConverter.GetBytes(stepLimit).CopyTo(metadata, 31);
+            BitConverter.GetBytes(stepCount).CopyTo(metadata, MetaStepCount);
+            BitConverter.GetBytes(stepLimit).CopyTo(metadata, MetaStepLimit);
 
             return metadata;
         }
 
         byte[] BuildTrailerHeader() {
-            byte[] trailerHeader = new byte[16];
+            byte[] trailerHeader = new byte[TrailerHeaderSize];
             // The pointer is metadataStart + 16, which is the first byte after this 16-byte
             // header, where the trailer data follows. Parse reads it back from metadataStart.
-            BitConverter.GetBytes(metadataStart + 16).CopyTo(trailerHeader, 0);
+            BitConverter.GetBytes(metadataStart + TrailerHeaderSize).CopyTo(trailerHeader, 0);
             return trailerHeader;
         }
 
