@@ -12,7 +12,7 @@ namespace SNES
         {
             using var patchFS = new FileStream(patchPath, FileMode.Open, FileAccess.Read);
             var patchBytes = new byte[patchFS.Length];
-            var x = patchFS.Read(patchBytes, 0, (int)patchFS.Length);
+            patchFS.Read(patchBytes, 0, (int)patchFS.Length);
             return ApplyIPS(patchBytes, target);
         }
 
@@ -33,8 +33,8 @@ namespace SNES
 
             // Input without the five-byte IPS header is returned unchanged rather than rejected.
             if (patch.Length < 5 ||
-                patch[0] != (byte)0x50 || patch[1] != (byte)0x41 || patch[2] != (byte)0x54 ||
-                patch[3] != (byte)0x43 || patch[4] != (byte)0x48) return target;
+                patch[0] != 0x50 || patch[1] != 0x41 || patch[2] != 0x54 ||
+                patch[3] != 0x43 || patch[4] != 0x48) return target;
             var m = 5;
             var n = 0;
 
@@ -48,7 +48,7 @@ namespace SNES
                 var threes = new byte[4];
                 Array.Copy(patch, m, threes, 1, 3);
 
-                if (threes[1] == (byte)0x45 && threes[2] == (byte)0x4F && threes[3] == (byte)0x46)
+                if (threes[1] == 0x45 && threes[2] == 0x4F && threes[3] == 0x46)
                 {
                     // ignore any truncation command, IPS doesn't do this stuff blow it away, not important
                     break;

@@ -167,8 +167,7 @@ namespace SFROM_Tool.Views
 			ofd.AllowMultiple = false;
 			ofd.Filters.Add(new FileDialogFilter() { Name = "Supported Patch Formats", Extensions = { "ips" } });
 			ofd.Filters.Add(new FileDialogFilter() { Name = "Supported Config Formats", Extensions = { "xml" } });
-			var result = await ofd.ShowAsync(this);
-			var patch = result;
+			var patch = await ofd.ShowAsync(this);
 			// ShowAsync returns null or an empty array on cancel.
 			if (patch?.Length > 0 && patch[0].Length > 0)
 			{
@@ -260,7 +259,6 @@ namespace SFROM_Tool.Views
 			}
 			else if (property.Name == TextBox.CaretIndexProperty.Name)
 			{
-				int oldvalue = (int)e.NewValue;
 				string text = sender.Text;
 				int i = sender.CaretIndex;
 				if (sender == ExportedTextbox)

@@ -562,11 +562,11 @@ namespace SFROM_Tool.Views
                 await formatSelect.ShowDialog(this);
                 using FileStream inputFile = new FileStream(selectedFiles[0], FileMode.Open, FileAccess.Read);
                 byte[] saveData = new byte[inputFile.Length];
-                inputFile.Read(saveData, 0, (int)saveData.Length);
+                inputFile.Read(saveData, 0, saveData.Length);
                 // The output name is fixed rather than derived from the input, so each conversion
                 // overwrites the previous result in that directory.
                 FileStream outputFile = File.Create(Path.Combine(Path.GetDirectoryName(selectedFiles[0]), Strings.SramFileName()));
-                outputFile.Write(saveData, 0, (int)saveData.Length);
+                outputFile.Write(saveData, 0, saveData.Length);
                 // The checksum is computed over the raw input before it is appended, so the
                 // trailer never covers itself.
                 byte[] checksum = ComputeChecksum(saveData, formatSelect.FormatId);
@@ -597,12 +597,12 @@ namespace SFROM_Tool.Views
                 // dropped from the output. A file shorter than 20 bytes gives a negative length
                 // and the array allocation throws.
                 byte[] saveData = new byte[inputFile.Length - 20];
-                inputFile.Read(saveData, 0, (int)saveData.Length);
+                inputFile.Read(saveData, 0, saveData.Length);
                 byte[] trailer = new byte[20];
                 inputFile.Read(trailer, 0, 20);
                 inputFile.Close();
                 FileStream outputFile = File.Create(Path.Combine(Path.GetDirectoryName(selectedFiles[0]), Path.GetFileNameWithoutExtension(selectedFiles[0]) + Strings.SrmExtension()));
-                outputFile.Write(saveData, 0, (int)saveData.Length);
+                outputFile.Write(saveData, 0, saveData.Length);
                 outputFile.Close();
                 MessageDialog.ShowAsync(Application.Current.MainWindow, Strings.SrmWrittenText(), Strings.DoneTitle(), MessageDialog.ButtonSet.Ok, -1, -1);
             }
